@@ -1,0 +1,316 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Hidden-object sprite that knows which active zone encloses it.
+/// </summary>
+public class HOItem : Sprite
+{
+    public HiddenObjectActiveZone zone;
+}
+
+/// <summary>
+/// A zone that opens to show its objects (trigger-out clickable) and closes to hide them
+/// (trigger-in clickable). It starts open, so the first Open call returns early until Close has
+/// run.
+/// </summary>
+public class HiddenObjectActiveZone
+{
+    public Action onOpen;
+    public Action onClose;
+    public System.Action<bool> onToggle;
+    
+    public string SoundOpen = string.Empty;
+    public string SoundClose = string.Empty;
+
+    private bool m_enabled = true;
+    private bool m_activated = true;
+    private bool m_open = true;
+
+    private List<Sprite>  m_objects;
+    private List<Sprite>  m_inversedObjects;
+	private GameElement   m_triggerIn;
+    private GameElement   m_inTipHolder;
+    private GameElement   m_triggerOut;
+
+    public HiddenObjectActiveZone(GameElement triggerIn, GameElement triggerOut, List<Sprite> objects)
+    {
+        m_triggerIn     = triggerIn;
+        m_triggerOut    = triggerOut;
+        // The zoom-tip copy sits one unit nearer on z so it covers the trigger and catches clicks
+        // while the zone is inactive.
+        m_inTipHolder   = m_triggerIn.CloneElement();
+
+        Vector3 pos = m_inTipHolder.transform.localPosition;
+        pos.z--;
+        m_inTipHolder.transform.localPosition = pos;
+        m_inTipHolder.cursor = Cursor.Type.Zoom;
+        m_inTipHolder.name = m_triggerIn.name + "_tip";
+
+        m_objects = new List<Sprite>(objects);
+
+        if (m_triggerIn != null)
+        {
+            m_triggerIn.cursor = Cursor.Type.HandAnimated;
+			m_triggerIn.onMouseClick += Open;
+        }
+        if (m_triggerOut != null)
+        {
+            m_triggerOut.cursor = Cursor.Type.HandAnimated;
+			m_triggerOut.onMouseClick += Close;
+        }
+
+        foreach (var obj in m_objects)
+        {
+            var hoObj = obj.gameObject.GetComponent<HOItem>();
+            if (hoObj != null)
+                hoObj.zone = this;
+
+        }
+    }
+
+    private void EnableSparkle()
+    {
+        if (m_triggerIn != null && m_triggerIn.userInfo.ContainsKey("sparkle"))
+        {
+            var sparkle = m_triggerIn.userInfo["sparkle"] as GameObject;
+            sparkle.active = !m_open;
+        }
+    }
+
+    private void DisableSparkle()
+    {
+        if (m_triggerIn != null && m_triggerIn.userInfo.ContainsKey("sparkle"))
+        {
+            var sparkle = m_triggerIn.userInfo["sparkle"] as GameObject;
+            sparkle.active = false;
+        }
+    }
+
+    public void Open(MouseResponder trigger = null)
+    {
+        if (!enabled || !activated || open) return;
+
+        this.m_open = true;
+
+        foreach(var obj in m_objects)
+        {
+            obj.Show();
+            obj.ignoreMouse = false;
+        }
+        if(m_triggerOut != null)
+        {
+            m_triggerOut.ignoreMouse = false;
+
+            if (m_triggerOut.renderer != null)
+                m_triggerOut.renderer.enabled = true;
+        }
+        if(m_triggerIn != null)
+        {
+            m_triggerIn.Hide();
+        }
+
+        // Sounds play only for clicks, because only a trigger gives access to the Screen that
+        // plays them.
+        if(SoundOpen != string.Empty && trigger != null)
+            trigger.transform.root.GetComponent<Screen>().PlaySound(SoundOpen, false);
+
+        // Objects inside the zone lose the highlight while it is open, and inversed objects get
+        // it; Close does the reverse.
+        foreach (var obj in m_objects)
+            HiddenObjectPanel.HighlightAZEnclosedItem(obj.name, false);
+
+        if (m_inversedObjects != null)
+        {
+            foreach (var obj in m_inversedObjects)
+                HiddenObjectPanel.HighlightAZEnclosedItem(obj.name, true);
+        }
+
+        if (onOpen != null)
+            onOpen();
+
+        if (onToggle != null)
+            onToggle(true);
+    }
+
+    public void Close(MouseResponder trigger = null)
+    {
+        // Close is also called from the enabled setter, so these guards make calling it twice
+        // harmless.
+        if (!enabled || !activated || !open) return;
+
+        this.m_open = false;
+
+        foreach (var obj in m_objects)
+        {
+            obj.Hide();
+            obj.ignoreMouse = true;
+        }
+        if (m_triggerOut != null)
+        {
+            m_triggerOut.ignoreMouse = true;
+
+            if (m_triggerOut.renderer != null)
+                m_triggerOut.renderer.enabled = false;
+        }
+        if (m_triggerIn != null)
+        {
+            m_triggerIn.Show();
+        }
+
+        if (SoundClose != string.Empty && trigger != null)
+            trigger.transform.root.GetComponent<Screen>().PlaySound(SoundClose, false);
+
+        foreach (var obj in m_objects)
+            HiddenObjectPanel.HighlightAZEnclosedItem(obj.name, true);
+
+        if (m_inversedObjects != null)
+        {
+            foreach (var obj in m_inversedObjects)
+                HiddenObjectPanel.HighlightAZEnclosedItem(obj.name, false);
+        }
+        
+        if (onClose != null)
+            onClose();
+
+        if (onToggle != null)
+            onToggle(false);
+    }
+
+    /// <summary>
+    /// Meant for task-complete events: takes a found object out of the zone so later Open and Close
+    /// calls skip it.
+    /// </summary>
+    public void RemoveObjFromList(Task task)
+    {
+        var objTask = task as FindObjectTask;
+        if (objTask != null && objTask.reference != null)
+        {
+            var sprite = objTask.reference.GetComponent<Sprite>();
+            if (sprite != null)
+            {
+                m_objects.Remove(sprite);
+            }
+        }
+    }
+
+	/// <summary>
+	/// Deactivating blocks both triggers and shows the tip holder; reactivating sets the triggers
+	/// from the open state again.
+	/// </summary>
+	public bool activated 
+    {
+		get { return m_activated; }
+		set 
+        { 
+            m_activated = value;
+			if (!m_activated)
+			{
+				m_triggerIn.ignoreMouse = true;
+				if (m_triggerOut != null)
+					m_triggerOut.ignoreMouse = true;
+                m_inTipHolder.Show();
+			}
+			else
+			{
+				m_triggerIn.ignoreMouse = m_open;
+				if (m_triggerOut != null)
+					m_triggerOut.ignoreMouse = !m_open;
+                m_inTipHolder.Hide();
+			}
+		}
+	}
+	public void Activate()
+	{
+		activated = true;
+	}
+	public void Deactivate()
+	{
+		activated = false;
+	}
+
+	public bool enabled 
+    {
+		get { return m_enabled; }
+		set 
+        { 
+            // Closing has to come while m_enabled still holds its old value, because Close returns
+            // early on a disabled zone.
+            if (!value)
+            {
+                activated = false;
+                Close();
+            }
+
+            m_enabled = value;
+            if (!m_enabled)
+            {
+                m_triggerIn.Hide();
+                if (m_triggerOut != null)
+                    m_triggerOut.ignoreMouse = true;
+                m_inTipHolder.Hide();
+            }
+            else
+            {
+                m_triggerIn.Show();
+                m_triggerIn.ignoreMouse = m_open;
+                if (m_triggerOut != null)
+                    m_triggerOut.ignoreMouse = !m_open;
+
+                m_inTipHolder.Show();
+            }
+		}
+	}
+	public void Enable()
+	{
+		enabled = true;
+	}
+	public void Disable()
+	{
+		enabled = false;
+	}
+
+    public bool open
+    {
+		get { return m_open; }
+	}
+    public GameElement triggerIn
+    {
+		get { return m_triggerIn; }
+	}
+    public GameElement tipInHolder
+    {
+		get { return m_inTipHolder; }
+	}
+
+    /// <summary>
+    /// Inversed objects get highlighted the opposite way from the zone's own objects. Each one
+    /// needs an "fo_task" entry, and it drops out of the list once found.
+    /// </summary>
+    public void SetInversedObjects(List<Sprite> objs)
+    {
+        m_inversedObjects = objs;
+
+        foreach (var obj in m_inversedObjects)
+        {
+            var niceTask = obj.userInfo["fo_task"] as FindObjectTask;
+            niceTask.onComplete += RemoveObjFromInversedList;
+        }
+    }
+
+    public void RemoveObjFromInversedList(Task task)
+    {
+        if (m_inversedObjects == null)
+            return;
+
+        FindObjectTask objTask = task as FindObjectTask;
+        if (objTask != null && objTask.reference != null)
+        {
+            Sprite sprite = objTask.reference.GetComponent<Sprite>();
+            if (sprite != null)
+            {
+                m_inversedObjects.Remove(sprite);
+            }
+        }
+    }
+}
