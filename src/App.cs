@@ -1529,7 +1529,7 @@ public class App : MonoBehaviourEx
         }
     }
 
-    public static void OverrideCursor(Cursor.Type? cursorOverride)
+    public static void OverrideCursor(Cursor.Type? cursorOverride = null)
     {
         // The old override is compared with the new one so repeated calls with the same value do
         // nothing. Clearing the override restores the top of the stack.

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -312,5 +313,98 @@ public class HiddenObjectActiveZone
                 m_inversedObjects.Remove(sprite);
             }
         }
+    }
+}
+
+/// <summary>
+/// Lists the localized names of the items the current hidden-object scene shows to find, a few
+/// columns of text from m_firstItemPos. A found item is struck off: its entry fades out, and the
+/// item that takes its place in the list fades in. Items inside a closed zone are highlighted.
+/// </summary>
+public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
+{
+    [SerializeField]
+    Vector3 m_firstItemPos = new Vector3(220, 70, -10);
+    [SerializeField]
+    Vector2 m_itemStep = new Vector2(200, -25);
+    [SerializeField]
+    int m_columns = 3;
+
+    // GameElement's fades last a second; the struck-off entry goes after its fade.
+    const float FADE_TIME = 1.1f;
+    static readonly Color s_normalColor = Color.white;
+    static readonly Color s_highlightColor = new Color(1f, 0.8f, 0.3f);
+
+    // Per place in the list: the item listed there and its entry, null while the place is empty.
+    List<string> m_items = new List<string>();
+    List<TextMesh> m_entries = new List<TextMesh>();
+    HashSet<string> m_highlighted = new HashSet<string>();
+
+    public static void HighlightAZEnclosedItem(string itemName, bool highlight)
+    {
+        if (instance == null) return;
+
+        if (highlight) instance.m_highlighted.Add(itemName);
+        else instance.m_highlighted.Remove(itemName);
+
+        int index = instance.m_items.IndexOf(itemName);
+        if (index >= 0) instance.Paint(instance.m_entries[index], itemName);
+    }
+
+    public override void DoUpdate(float timeDelta)
+    {
+        base.DoUpdate(timeDelta);
+
+        HiddenObjectScene scene = Scene.CurrentScene as HiddenObjectScene;
+        List<string> items = scene != null ? scene.shownItems : new List<string>();
+
+        for (int i = 0; i < items.Count || i < m_items.Count; i++)
+        {
+            if (i == m_items.Count)
+            {
+                m_items.Add(null);
+                m_entries.Add(null);
+            }
+
+            string item = i < items.Count && !scene.IsFound(items[i]) ? items[i] : null;
+            if (item == m_items[i]) continue;
+
+            if (m_entries[i] != null) StrikeOff(m_entries[i]);
+            m_items[i] = item;
+            m_entries[i] = item == null ? null : CreateEntry(i, item);
+        }
+    }
+
+    TextMesh CreateEntry(int index, string item)
+    {
+        TextMesh entry = TextMeshExtensions.CreateTextMesh(Localization.GetString(item, "ho_items"), "himalaya", 10f);
+        entry.name = item;
+        entry.anchor = TextAnchor.MiddleCenter;
+        entry.transform.parent = transform;
+        entry.transform.localPosition = m_firstItemPos + new Vector3((index % m_columns) * m_itemStep.x, (index / m_columns) * m_itemStep.y, 0);
+        // Fades go through the element, which copes with a text that has no font material.
+        entry.gameObject.AddComponent<GameElement>().FadeIn(1);
+        // Drawn only while the panel is shown, like the rest of it.
+        entry.renderer.enabled = ((GameElement)this).visible;
+        Paint(entry, item);
+        return entry;
+    }
+
+    void StrikeOff(TextMesh entry)
+    {
+        GameElement element = entry.GetComponent<GameElement>();
+        element.FadeOut(element.opacity);
+        AddTimer(FADE_TIME, (t) => { Destroy(entry.gameObject); });
+    }
+
+    // The colour changes but not the alpha, which a running fade owns. A text whose font is
+    // missing has no material to colour.
+    void Paint(TextMesh entry, string item)
+    {
+        Material material = entry.renderer.material;
+        if (material == null) return;
+        Color color = m_highlighted.Contains(item) ? s_highlightColor : s_normalColor;
+        color.a = material.color.a;
+        material.color = color;
     }
 }

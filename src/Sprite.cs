@@ -195,7 +195,7 @@ public class Sprite : SpriteBase {
     set { m_autoPlayType = value; }
   }
   
-  public FrameChanger PlayAnimation(ChangeType type) {
+  public FrameChanger PlayAnimation(ChangeType type = ChangeType.StartToEnd) {
     return PlayAnimation(type, 0, framesCount - 1);
   }
   
@@ -447,9 +447,9 @@ public class Sprite : SpriteBase {
 		}
 	}
     
-	public void PlayVideo(bool cyclic) {
+	public void PlayVideo(bool loop = false) {
 		if(movie != null) {
-			m_movie.loop = cyclic;
+			m_movie.loop = loop;
 			m_movie.Play();
 		}
 	}

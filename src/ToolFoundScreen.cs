@@ -182,7 +182,7 @@ public class ToolFoundScreen : Screen
 	/// <summary>
 	/// Показать окно получения инструментов
 	/// </summary>
-	public static void Show(Tool tool, Action<ToolFoundScreen> onFinishCallback)
+	public static void Show(Tool tool, Action<ToolFoundScreen> onFinishCallback = null)
 	{
 		DoShow(tool, onFinishCallback);
 	}

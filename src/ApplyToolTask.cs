@@ -1,0 +1,53 @@
+using System;
+
+/// <summary>
+/// Completed by a click on the trigger while the player holds the tool. The tool is used up unless
+/// keepTool is set, in which case it stays held and the callback drops it itself.
+/// </summary>
+public class ApplyToolTask : Task {
+  string m_toolName;
+  bool   m_keepTool;
+
+  public ApplyToolTask(Scene scene, string toolName, GameElement trigger, Action<Task> callback, bool keepTool)
+    : base(scene, "apply_" + toolName + "_" + trigger.name, trigger, callback) {
+    m_toolName = toolName;
+    m_keepTool = keepTool;
+  }
+
+  public string toolName {
+    get { return m_toolName; }
+  }
+
+  protected override void OnTriggerClick(MouseResponder responder) {
+    // m_dontDropTool set means a task sharing this trigger already took the tool on this click.
+    if(complete || Scene.m_dontDropTool || InventoryPanel.instance == null || InventoryPanel.instance.activeTool == null) {
+      return;
+    }
+
+    string heldTool = InventoryPanel.instance.activeTool.name;
+    if(heldTool == m_toolName) {
+      Complete();
+      return;
+    }
+
+    // Several tasks may share one trigger: the tool is wrong only when none of them takes it.
+    foreach(Task task in m_scene.activeTasks[m_trigger.name]) {
+      ApplyToolTask applyTask = task as ApplyToolTask;
+      if(applyTask != null && applyTask.toolName == heldTool) { return; }
+    }
+    m_scene.OnWrongTool(this);
+  }
+
+  public override void Complete() {
+    if(complete) { return; }
+
+    // Applying keeps App from dropping the tool back after the click.
+    Scene.m_dontDropTool = true;
+    if(!m_keepTool) {
+      Tools.Remove(m_toolName);
+      InventoryPanel.Reload();
+    }
+
+    base.Complete();
+  }
+}

@@ -1,0 +1,46 @@
+using System;
+
+/// <summary>
+/// A dialog that hands a result of type T to the callback given to DoShow. The callback and flag
+/// wait in statics until the dialog's level is loaded and started.
+/// </summary>
+public class RequestDialog<T> : Dialog {
+  public T result;
+
+  static Action<RequestDialog<T>> s_callback;
+  static bool s_flag;
+
+  Action<RequestDialog<T>> m_callback;
+  // Set by DoShow's flag: the dialog cannot be dismissed without an answer.
+  protected bool m_mandatory;
+
+  public RequestDialog() : base() {}
+
+  public static void DoShow(string screenID, Action<RequestDialog<T>> callback, string message = null, bool flag = false) {
+    m_message = message;
+    s_callback = callback;
+    s_flag = flag;
+    App.LoadScreen(screenID);
+  }
+
+  public override void Start() {
+    base.Start();
+    m_callback = s_callback;
+    m_mandatory = s_flag;
+    s_callback = null;
+    s_flag = false;
+  }
+
+  /// <summary>
+  /// Subclasses set result first. The dialog leaves the stack before the callback runs, so a
+  /// callback that loads another screen or level finds the stack without it.
+  /// </summary>
+  protected override void Close() {
+    base.Close();
+    if (m_callback != null) {
+      Action<RequestDialog<T>> callback = m_callback;
+      m_callback = null;
+      callback(this);
+    }
+  }
+}

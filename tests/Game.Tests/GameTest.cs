@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The shared fixture: a fresh world and game for each test, started as the host starts it, with the
+// levels a test builds (their root object, its serialized fields filled with blank objects named
+// after them, and the named children its class looks up).
+public abstract class GameTest : IDisposable {
+  protected readonly List<string> levels = new List<string>();
+  protected readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+  protected readonly string home = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+  readonly StringWriter m_out = new StringWriter(), m_err = new StringWriter();
+  int m_placed;
+
+  protected GameTest() {
+    Engine.Reset();
+    ResetStatics();
+    Directory.CreateDirectory(home);
+    Environment.SetEnvironmentVariable("HOME", home);
+    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+    Application.dataPath = Path.Combine(home, "Data");
+    System.Console.SetOut(m_out);
+    System.Console.SetError(m_err);
+    Engine.levelLoader = delegate(string name) {
+      levels.Add(name);
+      Action build;
+      if (builders.TryGetValue(name, out build)) build();
+    };
+  }
+
+  // Starts the game as the host does and lets the first frames run.
+  protected void Start() {
+    Program.CreateAppRoot();
+    Step(2);
+  }
+
+  public void Dispose() {
+    Engine.Reset();
+    System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+    System.Console.SetError(new StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
+    // Any exception the game threw in a frame fails the test.
+    if (m_err.ToString() != "") Assert.Fail(m_err.ToString());
+  }
+
+  protected string log { get { return m_out.ToString(); } }
+
+  protected void Step(int frames = 1, float dt = 1f / 60) {
+    for (int i = 0; i < frames; i++) Engine.Step(dt);
+  }
+
+  protected void Wait(float seconds) {
+    Step((int)(seconds * 60) + 1);
+  }
+
+  protected void Type(string line) {
+    Input.inputString = line + "\n";
+    Step();
+  }
+
+  protected void MoveTo(Vector2 p) {
+    Input.mousePosition = new Vector3(p.x, p.y, 0);
+    Step();
+  }
+
+  protected void Press(int button, bool down) {
+    Input.SetMouseButton(button, down);
+    Step();
+  }
+
+  protected void Click(Vector2 p, int button = 0) {
+    MoveTo(p);
+    Press(button, true);
+    Press(button, false);
+  }
+
+  protected void Click(Component c, int button = 0) {
+    Vector3 p = c.transform.position;
+    Click(new Vector2(p.x, p.y), button);
+  }
+
+  // Registers a level whose root object carries T; `setup` fills in what the test needs before the
+  // object wakes.
+  protected void Level<T>(string name, Action<T> setup = null, params string[] children) where T : MonoBehaviour {
+    builders[name] = delegate() {
+      GameObject go = new GameObject(name);
+      go.active = false;
+      T root = go.AddComponent<T>();
+      foreach (string child in children) Blank(typeof(ActiveZone), child, go.transform);
+      Fill(root, go.transform);
+      if (setup != null) setup(root);
+      go.active = true;
+    };
+  }
+
+  // Serialized fields of a component type (or GameObject) left empty get a blank object named after
+  // the field, each at its own place so that a click reaches only it.
+  protected void Fill(object owner, Transform parent) {
+    for (Type t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType) {
+      foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+        bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+        if (!serialized || f.GetValue(owner) != null) continue;
+        if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(owner, Blank(f.FieldType, f.Name, parent));
+        else if (f.FieldType == typeof(GameObject)) f.SetValue(owner, Blank(typeof(Transform), f.Name, parent).gameObject);
+      }
+    }
+  }
+
+  protected Component Blank(Type type, string name, Transform parent) {
+    GameObject go = new GameObject(name);
+    go.active = false;
+    go.transform.parent = parent;
+    go.transform.localPosition = new Vector3(40 + m_placed % 12 * 80, 40 + m_placed / 12 * 80, 0);
+    m_placed++;
+    Component c = type == typeof(Transform) ? go.transform : (Component)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
+    if (c is MouseResponder && !(c is Sprite)) go.AddComponent<BoxCollider>().size = new Vector3(60, 60, 0);
+    Sprite sprite = c as Sprite;
+    if (sprite != null) {
+      sprite.Init(null, Resources.Load("vexi_shared_res/tools/dummy_item") as Texture);
+      sprite.width = sprite.height = 60;
+      sprite.hotSpot = new Vector2(30, 30);
+      sprite.Resize();
+    }
+    go.active = true;
+    return c;
+  }
+
+  // The game keeps its state in statics (App, GameState, panels...): each test starts them afresh,
+  // zeroed, then set again by their type's initializer (run directly: Invoke will not run it twice).
+  static unsafe void ResetStatics() {
+    List<Type> types = new List<Type>(typeof(App).Assembly.GetTypes());
+    foreach (Type t in typeof(App).Assembly.GetTypes()) {
+      for (Type b = t.BaseType; b != null; b = b.BaseType) {
+        if (b.IsGenericType && !b.ContainsGenericParameters && !types.Contains(b)) types.Add(b);
+      }
+    }
+    foreach (Type t in types) {
+      if (t.ContainsGenericParameters) continue;
+      foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+        if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+      }
+      if (t.TypeInitializer != null && !t.IsGenericType) ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
+    }
+  }
+}
