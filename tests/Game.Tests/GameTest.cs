@@ -31,6 +31,15 @@ public abstract class GameTest : IDisposable {
       Action build;
       if (builders.TryGetValue(name, out build)) build();
     };
+    Level<IngamePanel>("ingame_panel", null, "hint_marker", "button_hint", "button_journal", "button_menu");
+    Level<InventoryPanel>("inventory_panel");
+    Level<HiddenObjectPanel>("hidden_object_panel");
+    Level<PauseScreen>("pause_screen");
+    Level<MessageDialog>("message_dialog");
+    Level<ToolFoundScreen>("tool_found_screen", delegate(ToolFoundScreen s) {
+      Child<TextMesh>(s, "title");
+      Child<TextMesh>(s, "yhvf");
+    });
   }
 
   // Starts the game as the host does and lets the first frames run.
@@ -39,8 +48,29 @@ public abstract class GameTest : IDisposable {
     Step(2);
   }
 
+  // Starts the game and a new game at that level, with the panels, as the main menu's play does.
+  protected void Play(string level) {
+    Start();
+    if (Profiles.current == null) Profiles.AddProfile("player", true);
+    App.StartPlaying(level);
+    Step(2);
+  }
+
+  // Puts the tool into the inventory and picks it up from its slot.
+  protected void Hold(string tool) {
+    Tools.Add(tool);
+    InventoryPanel.Reload();
+    Step();
+    Click(InventoryPanel.instance.transform.FindChild("slot_" + tool));
+  }
+
+  protected T Child<T>(Component parent, string name) where T : Component {
+    return (T)Blank(typeof(T), name, parent.transform);
+  }
+
   public void Dispose() {
     Engine.Reset();
+    Directory.Delete(home, true);
     System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
     System.Console.SetError(new StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
     // Any exception the game threw in a frame fails the test.
@@ -72,10 +102,12 @@ public abstract class GameTest : IDisposable {
     Step();
   }
 
+  // Ends a frame after the release, so that what the click loads has started.
   protected void Click(Vector2 p, int button = 0) {
     MoveTo(p);
     Press(button, true);
     Press(button, false);
+    Step();
   }
 
   protected void Click(Component c, int button = 0) {
@@ -118,6 +150,7 @@ public abstract class GameTest : IDisposable {
     m_placed++;
     Component c = type == typeof(Transform) ? go.transform : (Component)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(go, null);
     if (c is MouseResponder && !(c is Sprite)) go.AddComponent<BoxCollider>().size = new Vector3(60, 60, 0);
+    if (c is TextMesh) go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("GUI/Text Shader"));
     Sprite sprite = c as Sprite;
     if (sprite != null) {
       sprite.Init(null, Resources.Load("vexi_shared_res/tools/dummy_item") as Texture);
