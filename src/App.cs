@@ -394,6 +394,11 @@ public class App : MonoBehaviourEx
             Application.LoadLevelAdditive("hidden_object_panel");
         }
 
+        if (MinigamePanel.instance == null)
+        {
+            Application.LoadLevelAdditive("minigame_panel");
+        }
+
         // A profile with a saved last level resumes there; otherwise the default level is loaded.
         if (Profiles.current != null && Profiles.current.lastLevel.Length > 0)
         {
@@ -575,7 +580,7 @@ public class App : MonoBehaviourEx
     {
         List<string> l = new List<string>();
 
-        Scene scene = screenStack.Top().GetComponent<Scene>();
+        Scene scene = screenStack.Top() as Scene;
 
         if (scene != null)
         {

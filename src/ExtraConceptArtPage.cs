@@ -23,7 +23,7 @@ public class ExtraConceptArtPage : ExtraPage
 				// The copy source is the jpg on disk named after the texture, not the in-memory
 				// texture.
 				string path = Application.dataPath + "/concept/" + entire.name + ".jpg";
-				string splitChar = "\\";
+				string splitChar = Path.DirectorySeparatorChar.ToString();
 				string toPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + splitChar + entire.name + ".jpg";
 				File.Copy(path, toPath, true);
 				toPath = CropPath(toPath, 35);
@@ -37,12 +37,12 @@ public class ExtraConceptArtPage : ExtraPage
 	}
 
 	/// <summary>
-	/// Inserts line breaks after backslashes so each line stays under cropStep characters where
-	/// possible; a segment with no backslash before cropStep is broken after its first backslash.
+	/// Inserts line breaks after path separators so each line stays under cropStep characters where
+	/// possible; a segment with no separator before cropStep is broken after its first separator.
 	/// </summary>
 	private string CropPath(string path, int cropStep)
 	{
-		string splitChar = "\\";
+		string splitChar = Path.DirectorySeparatorChar.ToString();
 		if (path.Length > cropStep)
 		{
 			int id = path.IndexOf(splitChar);

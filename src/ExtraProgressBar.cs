@@ -32,7 +32,7 @@ public class ExtraProgressBar : MonoBehaviourEx
 		}
 	}
 
-	private void Start()
+	private void Awake()
 	{
 		// -1 means take the width from the segment sprite.
 		if (m_fielPartdWidth == -1)

@@ -160,11 +160,13 @@ public class GameElement : MouseResponder {
     set { transform.localScale = new Vector3(value.x, value.y, transform.localScale.z); }
   }
 
+  // Degrees clockwise, while the z rotation turns counter-clockwise: MG29_Joint sets -60 for a
+  // pose that its -30 turns of the z rotation bring to 0 in two steps.
   public float angle {
-    get { return transform.localRotation.eulerAngles.z; }
+    get { return (360 - transform.localRotation.eulerAngles.z) % 360; }
     set {
       Vector3 e = transform.localRotation.eulerAngles;
-      transform.localRotation = Quaternion.Euler(e.x, e.y, value);
+      transform.localRotation = Quaternion.Euler(e.x, e.y, -value);
     }
   }
 

@@ -239,8 +239,8 @@ public class HiddenObjectActiveZone
             // early on a disabled zone.
             if (!value)
             {
-                activated = false;
                 Close();
+                activated = false;
             }
 
             m_enabled = value;

@@ -52,17 +52,22 @@ public class HiddenObjectScene : Scene {
   #region Task list
 
   /// <summary>
-  /// The items of this stage in a random order; count of them are listed at once.
+  /// Draws count of the level's items (its HOItems) at random, leaving out the quest items, which
+  /// a stage adds to its list itself or keeps out of it; count items are listed at once.
   /// </summary>
   protected void PrepareTaskList(int count, List<string> questItems) {
     m_slots = count;
-    m_items = new List<string>(questItems);
+    m_items = new List<string>();
+    foreach(HOItem item in GetObjects<HOItem>(true)) {
+      if(!questItems.Contains(item.name)) { m_items.Add(item.name); }
+    }
     for(int i = m_items.Count - 1; i > 0; i--) {
       int j = Randomizer.Int(0, i + 1);
       string item = m_items[i];
       m_items[i] = m_items[j];
       m_items[j] = item;
     }
+    if(m_items.Count > count) { m_items.RemoveRange(count, m_items.Count - count); }
   }
 
   /// <summary>
@@ -208,6 +213,9 @@ public class HiddenObjectScene : Scene {
       if(!GameState.Has(openKey)) { zone.Close(); }
       zone.onOpen += delegate() { GameState.Set(openKey, true); };
     }
+    // Sets the triggers for the zone's open state and hides its tip holder, a copy of triggerIn
+    // that is made shown and would take its clicks.
+    zone.Activate();
     return zone;
   }
 

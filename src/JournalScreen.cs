@@ -11,6 +11,7 @@ public class JournalScreen : Screen
     Button m_gButton;
     Button m_sButton;
     Button m_ExitButton;
+    System.Action m_onGoalsPage;
     public JournalScreen()
     {
     }
@@ -105,15 +106,21 @@ public class JournalScreen : Screen
             this.GetObject<Sprite>("bgpicture").visible = true;
         }
 
-        // This handler is added on every Start and is never removed here.
-        Journal.OnGoalsPage += () => {
+        m_onGoalsPage = () => {
             this.GetObject<Sprite>("bgpicture").visible = false;
         };
+        Journal.OnGoalsPage += m_onGoalsPage;
         
         if (GameState.Has("tutorial_diary_load"))
         {
             Tutorial.Journal();
         }
+    }
+
+    public override void OnLeave()
+    {
+        base.OnLeave();
+        Journal.OnGoalsPage -= m_onGoalsPage;
     }
 
     public override void DoUpdate(float timeDelta)

@@ -4,43 +4,28 @@ using UnityEngine;
 /// Moves its object's local position to a point after the delay over the duration, and removes
 /// itself when a single run is done.
 /// </summary>
-public class LocalPositionChanger : MonoBehaviour {
+public class LocalPositionChanger : Changer {
   private Vector3? m_from;
   private Vector3 m_to;
-  private float m_delay;
-  private float m_duration;
-  private float m_time;
-  private ChangeType m_type;
 
   public LocalPositionChanger Change(Vector3 to, float delay, float duration, ChangeType type) {
     m_from = null;
     m_to = to;
-    m_delay = delay;
-    m_duration = duration;
-    m_time = 0;
-    m_type = type;
+    SetTiming(delay, duration, type);
     return this;
   }
 
-  private void Update() {
-    if(m_delay > 0) {
-      m_delay -= Time.deltaTime;
-      return;
-    }
+  protected override void Begin() {
     if(m_from == null) { m_from = transform.localPosition; }
+  }
 
-    m_time += Time.deltaTime;
-    float p = m_duration > 0 ? Mathf.Clamp01(m_time / m_duration) : 1;
+  protected override void Apply(float p) {
     transform.localPosition = m_from.Value + (m_to - m_from.Value) * p;
-    if(p < 1) { return; }
+  }
 
-    m_time = 0;
-    if(m_type == ChangeType.PingPongCycled) {
-      Vector3 from = m_from.Value;
-      m_from = m_to;
-      m_to = from;
-    } else if(m_type != ChangeType.StartToEndCycled) {
-      Destroy(this);
-    }
+  protected override void Reverse() {
+    Vector3 from = m_from.Value;
+    m_from = m_to;
+    m_to = from;
   }
 }

@@ -175,10 +175,10 @@ public class MG28_Barrel : MinigameScene
       FALL_STEP_TIME * stepCount, ChangeType.StartToEnd);
     movingAnimation.onFinish += () =>
     {
-      if (_animatedBall!=null && ball.name == _animatedBall.name)
+      // Every ball gone through the hole flies out, also two on one turn.
+      if (!_balls.Contains(ball))
       {
-        OpenEye(_animatedBall);
-        _animatedBall = null;
+        OpenEye(ball);
       }
       PlaySound("28/MG/ball_collide");
     };

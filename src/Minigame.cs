@@ -62,9 +62,7 @@ public class MinigameScene : Scene
         // The skip cooldown is seeded to 60 seconds only on the first visit; OnDestroy saves the
         // remaining value.
         GameState.SetIfNot(name + "skp_time", 60f);
-        // This assignment happens on every start, so the panel always begins at 60 even when a
-        // value was saved earlier.
-        MinigamePanel.skipCooldown = 60f;
+        MinigamePanel.skipCooldown = (float)GameState.Get(name + "skp_time");
 
         AudioSystem.PlayRandomMusic();
 

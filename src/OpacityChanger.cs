@@ -4,13 +4,9 @@ using UnityEngine;
 /// Animates the opacity of its object's GameElement (of a bare text: its renderer's material
 /// colour) after the delay over the duration, and removes itself when a single run is done.
 /// </summary>
-public class OpacityChanger : MonoBehaviour {
+public class OpacityChanger : Changer {
   private float? m_from;
   private float m_to;
-  private float m_delay;
-  private float m_duration;
-  private float m_time;
-  private ChangeType m_type;
 
   /// <summary>
   /// From the opacity the object has when the delay is over.
@@ -18,10 +14,7 @@ public class OpacityChanger : MonoBehaviour {
   public OpacityChanger Change(float to, float delay, float duration, ChangeType type) {
     m_from = null;
     m_to = to;
-    m_delay = delay;
-    m_duration = duration;
-    m_time = 0;
-    m_type = type;
+    SetTiming(delay, duration, type);
     return this;
   }
 
@@ -32,26 +25,18 @@ public class OpacityChanger : MonoBehaviour {
     return this;
   }
 
-  private void Update() {
-    if(m_delay > 0) {
-      m_delay -= Time.deltaTime;
-      return;
-    }
+  protected override void Begin() {
     if(m_from == null) { m_from = GetOpacity(); }
+  }
 
-    m_time += Time.deltaTime;
-    float p = m_duration > 0 ? Mathf.Clamp01(m_time / m_duration) : 1;
+  protected override void Apply(float p) {
     SetOpacity(m_from.Value + (m_to - m_from.Value) * p);
-    if(p < 1) { return; }
+  }
 
-    m_time = 0;
-    if(m_type == ChangeType.PingPongCycled) {
-      float from = m_from.Value;
-      m_from = m_to;
-      m_to = from;
-    } else if(m_type != ChangeType.StartToEndCycled) {
-      Destroy(this);
-    }
+  protected override void Reverse() {
+    float from = m_from.Value;
+    m_from = m_to;
+    m_to = from;
   }
 
   private float GetOpacity() {

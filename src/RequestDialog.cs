@@ -32,15 +32,15 @@ public class RequestDialog<T> : Dialog {
   }
 
   /// <summary>
-  /// Subclasses set result first. The dialog leaves the stack before the callback runs, so a
-  /// callback that loads another screen or level finds the stack without it.
+  /// Subclasses set result first. As in MessageDialog the callback runs before the dialog leaves
+  /// the stack, so the screen below becomes top again (OnBecameTop) with the answer already applied.
   /// </summary>
   protected override void Close() {
-    base.Close();
     if (m_callback != null) {
       Action<RequestDialog<T>> callback = m_callback;
       m_callback = null;
       callback(this);
     }
+    base.Close();
   }
 }

@@ -49,7 +49,7 @@ public class Scene_20_tower_downstairs_ho : HiddenObjectScene
       "paint_brash", "paint", "coins"
     };
 
-    // These four items are only in the list on the return visit.
+    // These four items are kept out of the list on the return visit.
     if (state == 4)
     {
       questItems.Add("coffee pot");

@@ -39,7 +39,7 @@ public class Scene_28_attic : QuestScene {
     
     RegisterTableClosesTool();
 
-    RegisterClosesApplyTool("06_balls", "zone_zoom_chest");
+    RegisterClosesApplyTool("03_balls", "zone_zoom_chest");
     
     AudioSystem.ContinueMusic();
     AudioSystem.PlayInternoise("28/interNoise");

@@ -30,8 +30,8 @@ public class Scene_29_zoom_head : ZoomScene
 		
 		// Both eyes share one zone; the composite finishes only when both tasks have completed.
 		MakeCompositeTask("apply_eyes", 
-			AddApplyToolTask("32_stone_eye", m_zoneApplyEyes, delegate(Task task) { ShowItemForTask(m_layerEyeLeft, task); GameState.Set("29_right_eye_inplace", true); }),
-			AddApplyToolTask("18_stone_eye", m_zoneApplyEyes, delegate(Task task) { ShowItemForTask(m_layerEyeRight, task); GameState.Set("29_left_eye_inplace", true); })
+			AddApplyToolTask("32_stone_eye", m_zoneApplyEyes, delegate(Task task) { ShowItemForTask(m_layerEyeLeft, task); GameState.Set("29_left_eye_inplace", true); }),
+			AddApplyToolTask("18_stone_eye", m_zoneApplyEyes, delegate(Task task) { ShowItemForTask(m_layerEyeRight, task); GameState.Set("29_right_eye_inplace", true); })
 		).onComplete = delegate(Task task) { m_zoneApplyEyes.Hide(); DisableAt(1.0f); };
 	}
 	

@@ -35,7 +35,9 @@ public class ScreenStack {
     screen.transform.position = sp;
     
     if(prevScreen != null) {
-      if(freezePrevious) { prevScreen.Freeze(); }
+      // App.LoadScreen froze it while this screen loaded; a screen that does not freeze the stack
+      // leaves it running.
+      if(freezePrevious) { prevScreen.Freeze(); } else { prevScreen.UnFreeze(); }
       prevScreen.OnResignTop();
     }
     

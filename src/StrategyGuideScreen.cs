@@ -105,7 +105,7 @@ public class StrategyGuideScreen : Screen
 		{
 			// Hides the old page only if no opacity fade is still attached and it has not become
 			// the current page again after a quick flip back.
-			if (toHide.GetComponent<OpacityChanger>() == null && m_arrowsSwitcher.currIndex < m_pages.Count)
+			if (toHide.GetComponent<OpacityChanger>() == null && m_pages.ContainsKey(m_arrowsSwitcher.currIndex))
 				if(m_pages[m_arrowsSwitcher.currIndex] != toHide)
 				{
 					toHide.Hide();

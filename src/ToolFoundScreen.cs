@@ -112,7 +112,7 @@ public class ToolFoundScreen : Screen
 		m_toolImage.gameObject.AddComponent<ScaleChanger>().Change(new Vector3(0.2f, 0.2f, 1), 0, changeTime, ChangeType.StartToEnd);
 		m_toolImage.gameObject.AddComponent<Timer>().Init(1, (Timer timer) =>
 		{
-			UnityEngine.Object.Destroy(m_toolImage);
+			UnityEngine.Object.Destroy(m_toolImage.gameObject);
 		}, false);
 	}
 	#endregion

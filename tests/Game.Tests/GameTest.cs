@@ -32,8 +32,13 @@ public abstract class GameTest : IDisposable {
       if (builders.TryGetValue(name, out build)) build();
     };
     Level<IngamePanel>("ingame_panel", null, "hint_marker", "button_hint", "button_journal", "button_menu");
-    Level<InventoryPanel>("inventory_panel");
+    // The panels lie in front of the scenes, as a minigame's back portal (z -990) expects.
+    Level<InventoryPanel>("inventory_panel", delegate(InventoryPanel s) { s.z = -1000; });
     Level<HiddenObjectPanel>("hidden_object_panel");
+    Level<MinigamePanel>("minigame_panel", delegate(MinigamePanel s) {
+      s.z = -1000;
+      Child<Button>(s, "button_skip");
+    });
     Level<PauseScreen>("pause_screen");
     Level<MessageDialog>("message_dialog");
     Level<ToolFoundScreen>("tool_found_screen", delegate(ToolFoundScreen s) {
@@ -46,6 +51,17 @@ public abstract class GameTest : IDisposable {
   protected void Start() {
     Program.CreateAppRoot();
     Step(2);
+  }
+
+  // Quits as the host does (OnApplicationQuit, then every object destroyed) and starts the game
+  // again with its statics afresh, over the files it saved.
+  protected void Restart() {
+    Action<string> loader = Engine.levelLoader;
+    Engine.SendMessageToAll("OnApplicationQuit", null);
+    Engine.Reset();
+    Engine.levelLoader = loader;
+    ResetStatics();
+    Start();
   }
 
   // Starts the game and a new game at that level, with the panels, as the main menu's play does.
