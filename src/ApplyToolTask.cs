@@ -19,23 +19,21 @@ public class ApplyToolTask : Task {
   }
 
   protected override void OnTriggerClick(MouseResponder responder) {
+    string heldTool = InventoryPanel.activeToolName;
     // m_dontDropTool set means a task sharing this trigger already took the tool on this click.
-    if(complete || Scene.m_dontDropTool || InventoryPanel.instance == null || InventoryPanel.instance.activeTool == null) {
+    if(complete || Scene.m_dontDropTool || heldTool == null) {
       return;
     }
 
-    string heldTool = InventoryPanel.instance.activeTool.name;
     if(heldTool == m_toolName) {
       Complete();
       return;
     }
 
     // Several tasks may share one trigger: the tool is wrong only when none of them takes it.
-    foreach(Task task in m_scene.activeTasks[m_trigger.name]) {
-      ApplyToolTask applyTask = task as ApplyToolTask;
-      if(applyTask != null && applyTask.toolName == heldTool) { return; }
+    if(!m_scene.TakesTool(m_trigger, heldTool)) {
+      m_scene.OnWrongTool(this);
     }
-    m_scene.OnWrongTool(this);
   }
 
   public override void Complete() {

@@ -12,7 +12,6 @@ public class AudioItem : MonoBehaviour {
   public Action<AudioItem> onFinish;
 
   AudioSource m_source;
-  bool m_cyclic = false;
   bool m_playing = false;
   bool m_waiting = false;
   float m_delay = 0;
@@ -32,11 +31,8 @@ public class AudioItem : MonoBehaviour {
   }
 
   public bool cyclic {
-    get { return m_cyclic; }
-    set {
-      m_cyclic = value;
-      m_source.loop = value;
-    }
+    get { return m_source.loop; }
+    set { m_source.loop = value; }
   }
 
   public float time {
@@ -134,7 +130,7 @@ public class AudioItem : MonoBehaviour {
     else if(m_playing) {
       m_time += dt;
       if(m_time >= length) {
-        if(m_cyclic) {
+        if(cyclic) {
           m_time = length > 0 ? m_time % length : 0;
         }
         else {

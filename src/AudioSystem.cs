@@ -14,7 +14,6 @@ public class AudioSystem : MonoBehaviour {
   AudioHost m_host;
   AudioItem m_music;
   AudioItem m_internoise;
-  string m_internoiseName;
 
   void Awake() {
     s_instance = this;
@@ -88,8 +87,11 @@ public class AudioSystem : MonoBehaviour {
   }
 
   public static void PlayRandomMusic() {
+    if(s_instance == null) {
+      return;
+    }
     Object[] tracks = Resources.LoadAll(MusicFolder);
-    if(s_instance == null || tracks.Length == 0) {
+    if(tracks.Length == 0) {
       return;
     }
     PlayMusic(tracks[Randomizer.Int(0, tracks.Length)].name);
@@ -99,7 +101,8 @@ public class AudioSystem : MonoBehaviour {
   /// Loops one ambient sound; the one playing before stops. The same sound asked again plays on.
   /// </summary>
   public static void PlayInternoise(string name) {
-    if(s_instance == null || (s_instance.m_internoise != null && s_instance.m_internoiseName == name)) {
+    // The item is named after its sound.
+    if(s_instance == null || (s_instance.m_internoise != null && s_instance.m_internoise.name == name)) {
       return;
     }
     StopInternoise();
@@ -109,7 +112,6 @@ public class AudioSystem : MonoBehaviour {
       item.Play();
       item.FadeIn();
       s_instance.m_internoise = item;
-      s_instance.m_internoiseName = name;
     }
   }
 

@@ -6,13 +6,10 @@ using System;
 /// </summary>
 public class FindToolTask : Task {
   string m_itemName;
-  string m_toolName;
 
   public FindToolTask(Scene scene, string itemName, GameElement trigger, Action<Task> callback)
     : base(scene, "find_" + itemName, trigger, null) {
     m_itemName = itemName;
-    int pieceMark = itemName.IndexOf('#');
-    m_toolName = pieceMark < 0 ? itemName : itemName.Substring(0, pieceMark);
 
     // The trigger may be the item's own sprite, which the callbacks do not hide, so the taken item
     // is hidden here both on pickup and on replay.
@@ -23,7 +20,7 @@ public class FindToolTask : Task {
   }
 
   public string toolName {
-    get { return m_toolName; }
+    get { return Tools.BaseName(m_itemName); }
   }
 
   protected override void OnTriggerClick(MouseResponder responder) {

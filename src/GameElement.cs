@@ -8,13 +8,12 @@ using UnityEngine;
 /// </summary>
 public class GameElement : MouseResponder {
   // Length of FadeIn / FadeOut, in seconds.
-  private const float s_fadeTime = 1f;
+  protected const float FadeTime = 1f;
 
   // The element whose cursor is on App's cursor stack. Kept by reference even after it is
   // destroyed, so the next element entered pops it and the stack stays balanced.
   private static GameElement s_cursorOwner;
   private static Cursor.Type? s_pushedCursor;
-  private static App s_cursorApp;
 
   public string MouseEnterSound = string.Empty;
   public string MouseClickSound = string.Empty;
@@ -117,16 +116,16 @@ public class GameElement : MouseResponder {
       m_hideTimer = null;
     }
     Show();
-    gameObject.AddComponent<OpacityChanger>().Change(0, to, 0, s_fadeTime, ChangeType.StartToEnd);
+    gameObject.AddComponent<OpacityChanger>().Change(0, to, 0, FadeTime, ChangeType.StartToEnd);
   }
 
   public virtual void FadeOut(float from) {
-    gameObject.AddComponent<OpacityChanger>().Change(from, 0, 0, s_fadeTime, ChangeType.StartToEnd);
+    gameObject.AddComponent<OpacityChanger>().Change(from, 0, 0, FadeTime, ChangeType.StartToEnd);
   }
 
   public void FadeOutAndHide() {
     FadeOut(opacity);
-    m_hideTimer = AddTimer(s_fadeTime, (Timer t) => {
+    m_hideTimer = AddTimer(FadeTime, (Timer t) => {
       m_hideTimer = null;
       Hide();
     });
@@ -267,12 +266,6 @@ public class GameElement : MouseResponder {
   /// Keeps App's cursor stack holding exactly the cursor of the hovered element, if it has one.
   /// </summary>
   private void SyncCursor() {
-    if(!ReferenceEquals(s_cursorApp, App.instance)) {
-      // a new App has a new stack
-      s_cursorOwner = null;
-      s_cursorApp = App.instance;
-    }
-
     bool mine = ReferenceEquals(s_cursorOwner, this);
     if(!mine && !m_mouseOver) { return; }
 

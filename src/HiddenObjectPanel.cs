@@ -330,10 +330,9 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
     [SerializeField]
     int m_columns = 3;
 
-    // GameElement's fades last a second; the struck-off entry goes after its fade.
-    const float FADE_TIME = 1.1f;
     static readonly Color s_normalColor = Color.white;
     static readonly Color s_highlightColor = new Color(1f, 0.8f, 0.3f);
+    static readonly List<string> s_noItems = new List<string>();
 
     // Per place in the list: the item listed there and its entry, null while the place is empty.
     List<string> m_items = new List<string>();
@@ -356,7 +355,7 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
         base.DoUpdate(timeDelta);
 
         HiddenObjectScene scene = Scene.CurrentScene as HiddenObjectScene;
-        List<string> items = scene != null ? scene.shownItems : new List<string>();
+        List<string> items = scene != null ? scene.shownItems : s_noItems;
 
         for (int i = 0; i < items.Count || i < m_items.Count; i++)
         {
@@ -366,7 +365,7 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
                 m_entries.Add(null);
             }
 
-            string item = i < items.Count && !scene.IsFound(items[i]) ? items[i] : null;
+            string item = i < items.Count ? items[i] : null;
             if (item == m_items[i]) continue;
 
             if (m_entries[i] != null) StrikeOff(m_entries[i]);
@@ -382,7 +381,6 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
         entry.anchor = TextAnchor.MiddleCenter;
         entry.transform.parent = transform;
         entry.transform.localPosition = m_firstItemPos + new Vector3((index % m_columns) * m_itemStep.x, (index / m_columns) * m_itemStep.y, 0);
-        // Fades go through the element, which copes with a text that has no font material.
         entry.gameObject.AddComponent<GameElement>().FadeIn(1);
         // Drawn only while the panel is shown, like the rest of it.
         entry.renderer.enabled = ((GameElement)this).visible;
@@ -394,15 +392,14 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
     {
         GameElement element = entry.GetComponent<GameElement>();
         element.FadeOut(element.opacity);
-        AddTimer(FADE_TIME, (t) => { Destroy(entry.gameObject); });
+        // The struck-off entry goes once its fade is over.
+        AddTimer(FadeTime + 0.1f, (t) => { Destroy(entry.gameObject); });
     }
 
-    // The colour changes but not the alpha, which a running fade owns. A text whose font is
-    // missing has no material to colour.
+    // The colour changes but not the alpha, which a running fade owns.
     void Paint(TextMesh entry, string item)
     {
         Material material = entry.renderer.material;
-        if (material == null) return;
         Color color = m_highlighted.Contains(item) ? s_highlightColor : s_normalColor;
         color.a = material.color.a;
         material.color = color;

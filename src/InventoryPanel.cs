@@ -39,6 +39,11 @@ public class InventoryPanel : GenericPanel<InventoryPanel> {
     get { return m_open; }
   }
 
+  // The name of the tool the player holds, or null.
+  internal static string activeToolName {
+    get { return instance != null && instance.m_activeTool != null ? instance.m_activeTool.name : null; }
+  }
+
   void Start() {
     m_closedPos = transform.localPosition;
     onMouseEnter += (panel) => { SetOpen(true); };

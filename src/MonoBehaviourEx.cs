@@ -21,14 +21,9 @@ public class MonoBehaviourEx : MonoBehaviour {
   }
 
   /// <summary>
-  /// Per-frame logic of the subclasses; the base forgets timers that have already fired.
+  /// Per-frame logic of the subclasses.
   /// </summary>
   public virtual void DoUpdate(float timeDelta) {
-    m_timers.RemoveAll(IsGone);
-  }
-
-  private static bool IsGone(Timer timer) {
-    return timer == null;
   }
 
   #region Freezing
@@ -58,11 +53,17 @@ public class MonoBehaviourEx : MonoBehaviour {
   /// while this object is frozen.
   /// </summary>
   public Timer AddTimer(float delay, Action<Timer> callback, bool cyclic = false) {
+    // Only pending timers are kept: those that have fired are destroyed.
+    m_timers.RemoveAll(IsGone);
     Timer timer = gameObject.AddComponent<Timer>();
     timer.Init(delay, callback, cyclic);
     timer.m_owner = this;
     m_timers.Add(timer);
     return timer;
+  }
+
+  private static bool IsGone(Timer timer) {
+    return timer == null;
   }
 
   /// <summary>

@@ -288,8 +288,7 @@ public class Scene : Screen {
 
   void KeepRegisteredTool(GameElement zone) {
     List<string> tools;
-    if(InventoryPanel.instance != null && InventoryPanel.instance.activeTool != null &&
-       m_closesApplyTools.TryGetValue(zone, out tools) && tools.Contains(InventoryPanel.instance.activeTool.name)) {
+    if(m_closesApplyTools.TryGetValue(zone, out tools) && tools.Contains(InventoryPanel.activeToolName)) {
       m_dontDropTool = true;
     }
   }
@@ -369,14 +368,18 @@ public class Scene : Screen {
   /// A click that applies the held tool to the zone shows no tip, whichever handler runs first.
   /// </summary>
   bool AppliesTool(GameElement zone) {
-    if(m_dontDropTool) { return true; }
-    if(InventoryPanel.instance == null || InventoryPanel.instance.activeTool == null) { return false; }
+    return m_dontDropTool || TakesTool(zone, InventoryPanel.activeToolName);
+  }
 
+  /// <summary>
+  /// Whether an open task of the zone is completed by applying that tool.
+  /// </summary>
+  internal bool TakesTool(GameElement zone, string toolName) {
     List<Task> tasks;
     if(m_activeTasks.TryGetValue(zone.name, out tasks)) {
       foreach(Task task in tasks) {
         ApplyToolTask applyTask = task as ApplyToolTask;
-        if(applyTask != null && applyTask.trigger == zone && applyTask.toolName == InventoryPanel.instance.activeTool.name) {
+        if(applyTask != null && applyTask.trigger == zone && applyTask.toolName == toolName) {
           return true;
         }
       }

@@ -5,14 +5,14 @@ using UnityEngine;
 public static class TextMeshExtensions {
   // Average glyph advance in local units at characterSize 1: half the 1.3 line height of Unity's
   // default font size. Fonts carry no metrics here, so every text is measured with this estimate.
-  private const float s_charAdvance = 0.65f;
+  private const float CharAdvance = 0.65f;
 
   /// <summary>
   /// Breaks the text between words so that no line is wider than width (in the units of the text's
   /// parent, i.e. after its own scale); line breaks already in the text are kept.
   /// </summary>
   public static void AlignWords(this TextMesh textMesh, float width) {
-    float charWidth = s_charAdvance * textMesh.characterSize * textMesh.transform.localScale.x;
+    float charWidth = CharAdvance * textMesh.characterSize * textMesh.transform.localScale.x;
     int maxChars = (int)(width / charWidth);
     if(maxChars < 1) { maxChars = 1; }
 

@@ -1,29 +1,17 @@
 using System;
-using UnityEngine;
 
 /// <summary>
-/// Fires OnTime once after the time given to Initialize, then removes itself.
+/// A one-shot Timer that fires OnTime once after the time given to Initialize, then removes itself.
 /// </summary>
-public class TimeBomb : MonoBehaviour {
+public class TimeBomb : Timer {
   public Action OnTime;
 
-  private float m_time;
-  private bool m_armed;
-
   public TimeBomb Initialize(float time) {
-    m_time = time;
-    m_armed = true;
+    Init(time, Explode);
     return this;
   }
 
-  private void Update() {
-    if(!m_armed) { return; }
-
-    m_time -= Time.deltaTime;
-    if(m_time > 0) { return; }
-
-    m_armed = false;
-    Destroy(this);
+  private void Explode(Timer timer) {
     if(OnTime != null) {
       OnTime();
     }

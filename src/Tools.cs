@@ -82,7 +82,7 @@ public static class Tools {
     return tool;
   }
 
-  static string BaseName(string name) {
+  internal static string BaseName(string name) {
     int hash = name.IndexOf('#');
     return hash < 0 ? name : name.Substring(0, hash);
   }

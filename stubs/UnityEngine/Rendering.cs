@@ -245,7 +245,7 @@ namespace UnityEngine {
     // half as wide. The anchor picks which corner or middle sits at the origin.
     internal Bounds localBounds {
       get {
-        string[] lines = (m_text ?? "").Split('\n');
+        string[] lines = (m_text != null ? m_text : "").Split('\n');
         int longest = 0;
         foreach (string line in lines) longest = Math.Max(longest, line.Length);
         float lineHeight = 1.3f * m_characterSize;

@@ -23,14 +23,6 @@ public class ExtrasTests : GameTest {
     Step(2);
   }
 
-  T Open<T>(string level, Action<T> setup = null) where T : MonoBehaviour {
-    Level<T>(level, setup);
-    Start();
-    App.LoadLevel(level);
-    Step(2);
-    return GameObject.Find(level).GetComponent<T>();
-  }
-
   // A viewer's images under it, its buttons beside it; the extras screen makes it active.
   ExtraImageViewer Viewer(ExtraImageViewer v, params Texture[] textures) {
     Fill(v, v.transform.parent);
@@ -43,14 +35,10 @@ public class ExtrasTests : GameTest {
     return new Texture2D(60, 60) { name = name };
   }
 
-  static T Find<T>(string name) where T : Component {
-    return GameObject.Find(name).GetComponent<T>();
-  }
-
   [Fact]
   public void ImageViewerPagesWithTheButtonsOffAtTheEnds() {
     ExtraImageViewer v = null;
-    Open<ExtraPage>("extras", p => v = Viewer(Child<ExtraImageViewer>(p, "viewer"), Tex("a"), Tex("b"), Tex("c")));
+    Load<ExtraPage>("extras", p => v = Viewer(Child<ExtraImageViewer>(p, "viewer"), Tex("a"), Tex("b"), Tex("c")));
     Button left = Find<Button>("m_btnLeft"), right = Find<Button>("m_btnRight");
     Assert.False(left.enabled);
     Click(right);
@@ -69,7 +57,7 @@ public class ExtrasTests : GameTest {
   [Fact]
   public void MovieViewerPlaysOnlyTheShownVideo() {
     ExtraImageViewer v = null;
-    Open<ExtraPage>("extras", p => v = Viewer(Child<ExtraMovieViewer>(p, "viewer"), new MovieTexture { name = "a" }, new MovieTexture { name = "b" }));
+    Load<ExtraPage>("extras", p => v = Viewer(Child<ExtraMovieViewer>(p, "viewer"), new MovieTexture { name = "a" }, new MovieTexture { name = "b" }));
     List<Sprite> movies = v.GetObjects<Sprite>();
     Assert.Equal(new[] { true, false }, movies.ConvertAll(s => s.movie.isPlaying));
     Click(Find<Button>("m_btnRight"));
@@ -82,16 +70,16 @@ public class ExtrasTests : GameTest {
     Directory.CreateDirectory(pictures);
     Directory.CreateDirectory(Path.Combine(Application.dataPath, "concept"));
     File.WriteAllText(Path.Combine(Application.dataPath, "concept", "b.jpg"), "jpg b");
-    Open<ExtraConceptArtPage>("extras", p => Viewer(p.GetObject<ExtraImageViewer>("m_viewer"), Tex("a"), Tex("b")));
+    Load<ExtraConceptArtPage>("extras", p => Viewer(p.GetObject<ExtraImageViewer>("m_viewer"), Tex("a"), Tex("b")));
     Click(Find<Button>("m_btnRight"));
     Click(Find<Button>("m_btnSave"));
     Assert.Equal("jpg b", File.ReadAllText(Path.Combine(pictures, "b.jpg")));
-    Assert.Equal("message_dialog", levels[levels.Count - 1]);
-    Assert.Contains("b.jpg", Find<TextMesh>("m_textMesh").text);
+    Assert.Equal("message_dialog", last);
+    Assert.Contains("b.jpg", Text());
   }
 
   ExtraMusicPage Music() {
-    ExtraMusicPage page = Open<ExtraMusicPage>("extras", p => {
+    ExtraMusicPage page = Load<ExtraMusicPage>("extras", p => {
       List<Sprite> tracks = (List<Sprite>)typeof(ExtraMusicPage).GetField("m_imageTracks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p);
       for (int i = 0; i < 3; i++) {
         tracks.Add(Child<Sprite>(p, "track" + i));
@@ -108,21 +96,32 @@ public class ExtrasTests : GameTest {
   }
 
   [Fact]
-  public void MusicPagePlaysStepsAndStopsTheTracks() {
-    ExtraMusicPage page = Music();
+  public void MusicPagePlaysAndStepsTheTracksWithinTheEndsRestartsAFullOneAndStops() {
+    ExtraProgressBar bar = Music().GetObject<ExtraProgressBar>("m_brogrssBar");
     AudioSystem audio = App.instance.GetComponent<AudioSystem>();
     Assert.False(Find<Button>("m_btnStop").visible);
     Click(Find<Button>("m_btnPlay"));
+    Click(Find<Button>("m_btnPrev"));
     Assert.Equal("music/mayak-killer_4", audio.currentMusic.name);
     Assert.True(Find<Button>("m_btnStop").visible);
     Click(Find<Button>("m_btnNext"));
     Assert.Equal("music/mayak_killer_2", audio.currentMusic.name);
-    Assert.Equal(520, page.GetObject<Sprite>("m_mark").pos.y);
+    Assert.Equal(520, Find<Sprite>("m_mark").pos.y);
     Wait(0.6f);
-    Assert.InRange(page.GetObject<ExtraProgressBar>("m_brogrssBar").Value, 0.1f, 0.6f);
+    Assert.InRange(bar.Value, 0.1f, 0.6f);
+    Click(Find<Sprite>("track2"));
+    AudioItem third = audio.currentMusic;
+    Assert.Equal("music/mayak_killer_3", third.name);
+    Assert.Equal(440, Find<Sprite>("m_mark").pos.y);
+    Click(Find<Button>("m_btnNext"));
+    Assert.Same(third, audio.currentMusic);
+    Wait(1.6f);
+    Assert.False(third);
+    Assert.Equal("music/mayak_killer_3", audio.currentMusic.name);
+    Assert.InRange(audio.currentMusic.time, 0.05f, 0.7f);
     Click(Find<Button>("m_btnStop"));
     Assert.False(audio.currentMusic.GetComponent<AudioSource>().isPlaying);
-    Assert.Equal(0, page.GetObject<ExtraProgressBar>("m_brogrssBar").Value);
+    Assert.Equal(0, bar.Value);
   }
 
   [Fact]
@@ -142,25 +141,6 @@ public class ExtrasTests : GameTest {
     Press(0, false);
     MoveTo(p + new Vector2(-100, 0));
     Assert.Equal(0.25f, AudioSystem.MusicVolume, 3);
-  }
-
-  [Fact]
-  public void MusicTrackClickPlaysItStepsStopAtTheEndsAndAFullBarRestarts() {
-    Music();
-    AudioSystem audio = App.instance.GetComponent<AudioSystem>();
-    Click(Find<Button>("m_btnPlay"));
-    Click(Find<Button>("m_btnPrev"));
-    Assert.Equal("music/mayak-killer_4", audio.currentMusic.name);
-    Click(Find<Sprite>("track2"));
-    AudioItem last = audio.currentMusic;
-    Assert.Equal("music/mayak_killer_3", last.name);
-    Assert.Equal(440, Find<Sprite>("m_mark").pos.y);
-    Click(Find<Button>("m_btnNext"));
-    Assert.Same(last, audio.currentMusic);
-    Wait(1.6f);
-    Assert.False(last);
-    Assert.Equal("music/mayak_killer_3", audio.currentMusic.name);
-    Assert.InRange(audio.currentMusic.time, 0.05f, 0.7f);
   }
 
   [Fact]
@@ -186,7 +166,7 @@ public class ExtrasTests : GameTest {
   }
 
   [Fact]
-  public void GuidePagesFromItsChaptersAndReopensAtTheClosedPage() {
+  public void GuidePagesFromItsChaptersAndReopensAtTheClosedPageOrAtTheChapters() {
     Start();
     Show("strategy_guide");
     Assert.Null(Index());
@@ -196,15 +176,21 @@ public class ExtrasTests : GameTest {
     Wait(0.7f);
     Assert.Equal("4", Index());
     Assert.Equal(new[] { "•\tVervollständigen Sie den Taucheranzug.\n" }, ShownPages());
-    Click(Find<Button>("m_btnHome"));
+    Tap("m_btnHome");
     Assert.Null(Index());
     Assert.Empty(ShownPages());
-    Click(Find<TextMesh>("Der Dachboden"));
-    Click(Find<Button>("m_btnClose"));
+    Click(Find<TextMesh>("Der Turm"));
+    Tap("m_btnClose");
     Wait(0.6f);
     Show("strategy_guide");
-    Assert.Equal("5", Index());
+    Assert.Equal("1", Index());
     Assert.False(Find<SGChapters>("m_chapters").visible);
+    Tap("m_btnHome");
+    Tap("m_btnClose");
+    Wait(0.6f);
+    Show("strategy_guide");
+    Assert.Null(Index());
+    Assert.True(Find<SGChapters>("m_chapters").visible);
   }
 
   [Fact]
@@ -224,29 +210,12 @@ public class ExtrasTests : GameTest {
     Assert.Equal(new[] { "•\tA\n•\tB\n" }, ShownPages());
   }
 
-  [Fact]
-  public void GuideHomeForgetsThePageAndClosingTheChaptersKeepsNone() {
-    Start();
-    Show("strategy_guide");
-    Click(Find<TextMesh>("Der Turm"));
-    Click(Find<Button>("m_btnClose"));
-    Wait(0.6f);
-    Show("strategy_guide");
-    Assert.Equal("1", Index());
-    Click(Find<Button>("m_btnHome"));
-    Click(Find<Button>("m_btnClose"));
-    Wait(0.6f);
-    Show("strategy_guide");
-    Assert.Null(Index());
-    Assert.True(Find<SGChapters>("m_chapters").visible);
-  }
-
   Journal OpenJournal(params string[] pages) {
-    Play("20_tower_downstairs");
+    Play("x");
     Journal journal = Profiles.current.journal;
     foreach (string page in pages) journal.AddPage(page);
     journal.GoalsAdd("goals_page_22_0");
-    Click(GameObject.Find("button_journal").transform);
+    Click(Zone("button_journal"));
     return journal;
   }
 
@@ -266,14 +235,14 @@ public class ExtrasTests : GameTest {
     Click(left);
     Assert.Equal("story_page_22", Shown());
     Assert.True(right.enabled);
-    Click(Find<Button>("goals_button"));
+    Tap("goals_button");
     Assert.Equal("goals_page_22_0", Shown());
     Assert.True(Find<Sprite>("bgpicture").visible);
     Assert.False(left.enabled || right.enabled);
-    Click(Find<Button>("story_button"));
+    Tap("story_button");
     Assert.Equal("story_page_22", Shown());
     Assert.False(Find<Sprite>("bgpicture").visible);
-    Click(Find<Button>("exit_button"));
+    Tap("exit_button");
     Wait(0.6f);
     Assert.Null(GameObject.Find("journal_screen"));
   }
@@ -281,17 +250,16 @@ public class ExtrasTests : GameTest {
   [Fact]
   public void JournalReopenedStaysOnItsPageUntilNewsAndSwitchesTabs() {
     Journal journal = OpenJournal("story_page_20", "story_page_22");
-    Click(Find<Button>("left_button"));
-    Click(Find<Button>("exit_button"));
+    Tap("left_button");
+    Tap("exit_button");
     Wait(0.6f);
-    Click(GameObject.Find("button_journal").transform);
+    Click(Zone("button_journal"));
     Assert.Equal("story_page_20", Shown());
-    Click(Find<Button>("goals_button"));
-    Assert.True(Find<Sprite>("bgpicture").visible);
-    Click(Find<Button>("exit_button"));
+    Tap("goals_button");
+    Tap("exit_button");
     Wait(0.6f);
     journal.AddPage("story_page_27");
-    Click(GameObject.Find("button_journal").transform);
+    Click(Zone("button_journal"));
     Assert.Equal("story_page_27", Shown());
   }
 
@@ -300,13 +268,13 @@ public class ExtrasTests : GameTest {
     OpenJournal();
     Assert.Equal("goals_page_22_0", Shown());
     Assert.True(Find<Sprite>("bgpicture").visible);
-    Click(Find<Button>("story_button"));
+    Tap("story_button");
     Assert.Equal("goals_page_22_0", Shown());
   }
 
   [Fact]
   public void ToolFoundShowsTheToolAndFliesItAwayOnClose() {
-    Play("20_tower_downstairs");
+    Play("x");
     Tool key = Tools.Add("01_key");
     ToolFoundScreen closed = null;
     ToolFoundScreen.Show(key, s => closed = s);
@@ -314,7 +282,7 @@ public class ExtrasTests : GameTest {
     Assert.Equal("Schlüssel", Find<TextMesh>("m_toolNameTitle").text);
     Sprite icon = Find<Sprite>("toolIcon");
     Assert.Same(key.image, icon.texture);
-    Click(Find<Button>("m_closeButton"));
+    Tap("m_closeButton");
     Assert.Same(Find<ToolFoundScreen>("tool_found_screen"), closed);
     Wait(0.6f);
     Assert.Equal(new Vector3(512, 0, -5000), icon.transform.localPosition);
@@ -324,7 +292,7 @@ public class ExtrasTests : GameTest {
 
   [Fact]
   public void ToolFoundDelayIsUsedOnce() {
-    Play("20_tower_downstairs");
+    Play("x");
     ToolFoundScreen.Show(Tools.Add("01_key"), null, 2);
     Wait(1.5f);
     Assert.DoesNotContain("tool_found_screen", levels);
@@ -336,7 +304,7 @@ public class ExtrasTests : GameTest {
   }
 
   CharacterDialog Talk(params object[] data) {
-    Play("20_tower_downstairs");
+    Play("x");
     CharacterDialog d = CharacterDialog.Create(new GameObject("scene").transform, data);
     d.Play();
     Step();

@@ -47,6 +47,13 @@ public abstract class GameTest : IDisposable {
     });
   }
 
+  // The tower's levels, which several files play.
+  protected void Towers() {
+    Level<Scene_20_tower_downstairs>("20_tower_downstairs", null, "tip_ladder", "portal_back", "portal_forward", "zone_zoom_barrel", "zone_zoom_rope");
+    Level<Scene_21_tower_upstairs>("21_tower_upstairs", null, "portal_up", "portal_down", "zone_zoom_window", "tip_torch");
+    Level<Scene_21_zoom_window>("21_zoom_window");
+  }
+
   // Starts the game as the host does and lets the first frames run.
   protected void Start() {
     Program.CreateAppRoot();
@@ -72,6 +79,39 @@ public abstract class GameTest : IDisposable {
     Step(2);
   }
 
+  // Starts the game showing this level alone.
+  protected T Load<T>(string level, Action<T> setup = null, params string[] children) where T : MonoBehaviour {
+    Level<T>(level, setup, children);
+    Start();
+    App.LoadLevel(level);
+    Step(2);
+    return Find<T>(level);
+  }
+
+  // Leaves the level and comes back once the old one is gone.
+  protected void Reload(string level) {
+    App.LoadLevel("elsewhere");
+    Wait(0.6f);
+    App.LoadLevel(level);
+    Wait(0.6f);
+  }
+
+  // A click beside a zoom's content closes it; it then fades out.
+  protected void CloseZoom() {
+    Click(new Vector2(1000, 700));
+    Wait(0.5f);
+  }
+
+  // The tool-found screen on top names the tool; a click beside it closes it, the tool left in the
+  // inventory.
+  protected void Found(string tool) {
+    ToolFoundScreen s = (ToolFoundScreen)top;
+    Assert.Equal(Tools.Get(tool).localizedName, s.m_toolNameTitle.text);
+    Click(s.m_fade);
+    Wait(0.5f);
+    Assert.True(Tools.HaveAlive(tool));
+  }
+
   // Puts the tool into the inventory and picks it up from its slot.
   protected void Hold(string tool) {
     Tools.Add(tool);
@@ -94,6 +134,42 @@ public abstract class GameTest : IDisposable {
   }
 
   protected string log { get { return m_out.ToString(); } }
+
+  protected string last { get { return levels[levels.Count - 1]; } }
+
+  protected static Screen top { get { return App.screenStack.Top(); } }
+
+  protected static T Find<T>(string name) where T : Component {
+    return GameObject.Find(name).GetComponent<T>();
+  }
+
+  protected static GameElement Zone(string name) {
+    return Find<GameElement>(name);
+  }
+
+  // A part of the top screen, a click on it, the text of a dialog and of the tip shown.
+  protected static T Part<T>(string name) where T : Component {
+    return top.transform.FindChild(name).GetComponent<T>();
+  }
+
+  protected void Tap(string name) {
+    Click(top.transform.FindChild(name));
+  }
+
+  protected static string Text() {
+    return Part<TextMesh>("m_textMesh").text;
+  }
+
+  protected static string tip { get { return Find<TextMesh>("tip").text; } }
+
+  // Content above the inventory bar and a minigame's back portal, which lie along the bottom.
+  protected static void Raise(Component root) {
+    root.transform.localPosition = new Vector3(0, 200, 0);
+  }
+
+  protected static void Set(object o, string field, object value) {
+    o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
+  }
 
   protected void Step(int frames = 1, float dt = 1f / 60) {
     for (int i = 0; i < frames; i++) Engine.Step(dt);

@@ -10,31 +10,23 @@ public class HOAndMinigameTests : GameTest {
 
   static Transform Find(string name) { return MonoBehaviourEx.GetChild(Scene.CurrentScene, name).transform; }
 
-  // Leaves the level and comes back once it is gone.
-  void Reload(string level) {
-    App.LoadLevel("elsewhere");
-    Wait(1);
-    App.LoadLevel(level);
-    Step(2);
-  }
-
   static bool Shown(string name) { return Find(name).GetComponent<GameElement>().visible; }
 
   // The HOItems but cup (and moreItems) are quest items, which a stage draws no items from.
-  void BuildHO(string moreItems = "") {
-    Level<Scene_20_tower_downstairs>("20_tower_downstairs", null, "tip_ladder", "portal_back", "portal_forward", "zone_zoom_barrel", "zone_zoom_rope");
+  void PlayHO(string moreItems = "") {
+    Towers();
     Level<Scene_20_tower_downstairs_ho>(HO, delegate(Scene_20_tower_downstairs_ho s) {
       foreach (string n in ("torch spyglass cup paint coins brush" + moreItems).Split()) Child<HOItem>(s, n);
       foreach (string n in "idle_00_49_1 red_bull_18_5 layer_bull paint_brash watermelon layer_peare pear layer_sauceboat lantern".Split()) Child<Sprite>(s, n);
     }, "zone_apply_brush", "zone_apply_flute");
+    Play("20_tower_downstairs");
   }
 
   [Fact]
   public void TowerHOFirstVisitFreesSnakeAndBullAndGivesTheTorch() {
-    BuildHO();
-    Play("20_tower_downstairs");
+    PlayHO();
     Click(Find("m_portalHO"));
-    Assert.Equal(HO, levels[levels.Count - 1]);
+    Assert.Equal(HO, last);
     HiddenObjectScene ho = (HiddenObjectScene)Scene.CurrentScene;
     Assert.Equal(new[] { "cup", "idle_00_49_1", "red_bull_18_5", "torch" }, ho.shownItems);
     Assert.Equal(ho.shownItems, HiddenObjectPanel.instance.GetObjects<TextMesh>().ConvertAll(t => t.name));
@@ -58,16 +50,14 @@ public class HOAndMinigameTests : GameTest {
     Assert.Equal(new[] { "red_bull_18_5", "torch" }, ho.shownItems);
     Click(Find("red_bull_18_5"));
     Click(Find("torch"));
-    Assert.True(Tools.Have("20_torch"));
-    Click(((ToolFoundScreen)App.screenStack.Top()).m_closeButton);
-    Assert.Equal("20_tower_downstairs", levels[levels.Count - 1]);
+    Found("20_torch");
+    Assert.Equal("20_tower_downstairs", last);
     Assert.False(Shown("m_portalHO"));
   }
 
   [Fact]
   public void TowerHOReturnVisitOpensChestAndStoneAndGivesTheBrush() {
-    BuildHO();
-    Play("20_tower_downstairs");
+    PlayHO();
     HOState.ProgressTo(HO, HOState.State1Complete | HOState.State2Enabled);
     Click(Find("m_portalHO"));
     HiddenObjectScene ho = (HiddenObjectScene)Scene.CurrentScene;
@@ -88,30 +78,27 @@ public class HOAndMinigameTests : GameTest {
     Click(Find("cup"));
     Click(Find("paint"));
     Click(Find("brush"));
-    Assert.True(Tools.Have("20_brush"));
-    Click(((ToolFoundScreen)App.screenStack.Top()).m_closeButton);
-    Assert.Equal("20_tower_downstairs", levels[levels.Count - 1]);
+    Found("20_brush");
+    Assert.Equal("20_tower_downstairs", last);
     Assert.Equal(15, HOState.GetStateOriginal(HO));
   }
 
   [Fact]
   public void TowerHOHintPointsAtTheFluteWhileTheSnakeIsEnclosed() {
-    BuildHO();
-    Play("20_tower_downstairs");
+    PlayHO();
     Click(Find("m_portalHO"));
     Click(Find("cup"));
     Vector2 flute = Find("m_flute").position;
     Click(Find("m_flute"));
     Click(Find("torch"));
-    Click(IngamePanel.instance.GetObject<GameElement>("button_hint"));
-    Assert.Equal(flute, IngamePanel.instance.GetObject<GameElement>("hint_marker").globalPos);
+    Click(Zone("button_hint"));
+    Assert.Equal(flute, Zone("hint_marker").globalPos);
     Assert.False(((HiddenObjectScene)Scene.CurrentScene).IsFound("torch"));
   }
 
   [Fact]
   public void TowerHOListsEightItemsAtOnceAndFillsAFoundOnesPlace() {
-    BuildHO(" a b c d e f g h");
-    Play("20_tower_downstairs");
+    PlayHO(" a b c d e f g h");
     HOState.ProgressTo(HO, HOState.State1Complete | HOState.State2Enabled);
     Click(Find("m_portalHO"));
     HiddenObjectScene ho = (HiddenObjectScene)Scene.CurrentScene;
@@ -123,16 +110,11 @@ public class HOAndMinigameTests : GameTest {
     Assert.Equal(8, ho.shownItems.Count);
   }
 
-  // Above the back portal, a strip along the bottom of a minigame.
-  static void Raise(Component root) {
-    root.transform.localPosition = new Vector3(0, 200, 0);
-  }
-
   const string Lamps = "24_mg_lamp_puzzle";
 
   // Three lamps: the first two have bases wired by every one of 46 wires and need 22, the third
-  // needs none.
-  void BuildLamps() {
+  // needs none. The lamp is put in.
+  void PlayLamps() {
     Level<Game11_LampPuzzle>(Lamps, delegate(Game11_LampPuzzle s) {
       Child<Sprite>(s, "swicher");
       Child<Sprite>(s, "swicher_on").Hide();
@@ -153,6 +135,9 @@ public class HOAndMinigameTests : GameTest {
         wire.secondBase = bases[1];
       }
     }, "zone_apply_lamp");
+    Play(Lamps);
+    Hold("31_lamp");
+    Click(Find("zone_apply_lamp"));
   }
 
   static bool[] Lit() {
@@ -165,10 +150,7 @@ public class HOAndMinigameTests : GameTest {
 
   [Fact]
   public void LampPuzzleLightsLampsWithExactlyTheirWires() {
-    BuildLamps();
-    Play(Lamps);
-    Hold("31_lamp");
-    Click(Find("zone_apply_lamp"));
+    PlayLamps();
     Reload(Lamps);
     Assert.False(Shown("zone_apply_lamp"));
     for (int i = 1; i <= 23; i++) Click(Find("thread" + i));
@@ -184,36 +166,34 @@ public class HOAndMinigameTests : GameTest {
     Switch();
     Assert.Equal(new[] { true, true, true }, Lit());
     Wait(2);
-    Assert.Equal("24_house_exit", levels[levels.Count - 1]);
+    Assert.Equal("24_house_exit", last);
     Assert.True(GameState.Has(Lamps + "_complete"));
   }
 
   [Fact]
   public void MinigameSkipWaitsOutItsCooldownAcrossVisits() {
-    BuildLamps();
-    Play(Lamps);
-    Hold("31_lamp");
-    Click(Find("zone_apply_lamp"));
-    Button skip = MinigamePanel.instance.GetObject<Button>("button_skip");
+    PlayLamps();
+    GameElement skip = Zone("button_skip");
     Click(skip);
     Wait(40);
     Assert.Equal(new[] { false, false, false }, Lit());
     Click(Find("portal_back"));
-    Assert.Equal("24_house_exit", levels[levels.Count - 1]);
+    Assert.Equal("24_house_exit", last);
     Wait(1);
     App.LoadLevel(Lamps);
     Wait(20);
     Click(skip);
     Assert.Equal(new[] { true, true, true }, Lit());
     Wait(2);
-    Assert.Equal("24_house_exit", levels[levels.Count - 1]);
+    Assert.Equal("24_house_exit", last);
     Assert.True(GameState.Has(Lamps + "_complete"));
   }
 
   const string Barrel = "28_mg_barrel";
 
-  // The balls sit in the board's cells: row r, column c at (60 c, -60 r), a cell as wide as the block.
-  void BuildBarrel() {
+  // The balls sit in the board's cells: row r, column c at (60 c, -60 r), a cell as wide as the
+  // block. They are put in.
+  void PlayBarrel() {
     Level<MG28_Barrel>(Barrel, delegate(MG28_Barrel s) {
       Raise(s);
       Sprite board = Child<Sprite>(Child<Sprite>(s, "sp_Barrel"), "sp_Board");
@@ -221,6 +201,9 @@ public class HOAndMinigameTests : GameTest {
       int[] cells = { 6, 1, 5, 4, 6, 6 };
       for (int i = 0; i < 3; i++) Child<Sprite>(board, "sp_Ball" + (i + 1)).transform.localPosition = new Vector3(60 * cells[2 * i + 1], -60 * cells[2 * i], 0);
     }, "zone_apply_balls");
+    Play(Barrel);
+    Hold("03_balls");
+    Click(Find("_zoneApplyBalls"));
   }
 
   void Turn(string turns) {
@@ -232,52 +215,43 @@ public class HOAndMinigameTests : GameTest {
 
   [Fact]
   public void BarrelTurnsLetAllBallsThroughTheHole() {
-    BuildBarrel();
-    Play(Barrel);
-    Hold("03_balls");
-    Click(Find("_zoneApplyBalls"));
+    PlayBarrel();
     Reload(Barrel);
     Assert.False(Shown("_zoneApplyBalls"));
     // Two balls go through together on the fourteenth turn.
     Turn("RRRRRRLRLLLLRLLLRRRL");
     Wait(3);
-    Assert.Equal("28_attic", levels[levels.Count - 1]);
+    Assert.Equal("28_attic", last);
     Assert.True(GameState.Has(Barrel + "_complete"));
   }
 
   [Fact]
   public void BarrelSkipDropsTheBallsLeft() {
-    BuildBarrel();
-    Play(Barrel);
-    Hold("03_balls");
-    Click(Find("_zoneApplyBalls"));
+    PlayBarrel();
     Turn("LRRR");
     Wait(60);
-    Click(MinigamePanel.instance.GetObject<Button>("button_skip"));
+    Click(Zone("button_skip"));
     Wait(12);
-    Assert.Equal("28_attic", levels[levels.Count - 1]);
+    Assert.Equal("28_attic", last);
     Assert.True(GameState.Has(Barrel + "_complete"));
   }
 
   const string Joints = "29_mg_joints";
 
-  // Joint a turns right at state 1, joint b (turned by its bone) at state 2.
-  void BuildJoints() {
+
+  MG29_Joint Joint(Component root, string name, int winState) {
+    MG29_Joint joint = Child<Sprite>(root, name).gameObject.AddComponent<MG29_Joint>();
+    Set(joint, "m_winState", winState);
+    return joint;
+  }
+
+  // Joint a turns right at state 1, joint b (turned by its bone) at state 2. Head and chain are put in.
+  void PlayJoints() {
     Level<MG29_Joints>(Joints, delegate(MG29_Joints s) {
       Raise(s);
       Joint(s, "joint_a", 1);
       Child<Sprite>(Joint(s, "joint_b", 2), "bone").gameObject.AddComponent<MG29_Bone>().transform.localPosition = new Vector3(0, 80, 0);
     });
-  }
-
-  MG29_Joint Joint(Component root, string name, int winState) {
-    MG29_Joint joint = Child<Sprite>(root, name).gameObject.AddComponent<MG29_Joint>();
-    typeof(MG29_Joint).GetField("m_winState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(joint, winState);
-    return joint;
-  }
-
-  void PlayJoints() {
-    BuildJoints();
     Play(Joints);
     GameState.Set("29_sign_sawn", true);
     Hold("29_jewel");
@@ -308,7 +282,7 @@ public class HOAndMinigameTests : GameTest {
     ClickAndTurn("bone", 2);
     Assert.Equal(0f, Angle("joint_b"));
     Wait(2);
-    Assert.Equal("29_cave_entrance", levels[levels.Count - 1]);
+    Assert.Equal("29_cave_entrance", last);
     Assert.True(GameState.Has(Joints + "_complete"));
   }
 
@@ -317,11 +291,11 @@ public class HOAndMinigameTests : GameTest {
     PlayJoints();
     ClickAndTurn("joint_a", 2);
     Wait(60);
-    Click(MinigamePanel.instance.GetObject<Button>("button_skip"));
+    Click(Zone("button_skip"));
     Wait(1);
     Assert.Equal(new[] { 0f, 0f }, new[] { Angle("joint_a"), Angle("joint_b") });
     Wait(1);
-    Assert.Equal("29_cave_entrance", levels[levels.Count - 1]);
+    Assert.Equal("29_cave_entrance", last);
   }
 
   // Clicks the rope so many times in each of so many one-second windows; gives the segments lit.

@@ -1,31 +1,12 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class MenuTests : GameTest {
-  static void Set(object o, string field, object value) {
-    o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
-  }
-
-  static Screen top { get { return App.screenStack.Top(); } }
-
-  static T Part<T>(string name) where T : Component {
-    return top.transform.FindChild(name).GetComponent<T>();
-  }
-
-  void Tap(string name) {
-    Click(top.transform.FindChild(name));
-  }
-
-  static string Text() {
-    return Part<TextMesh>("m_textMesh").text;
-  }
-
   // The main menu over a started game, its buttons taking clicks; `profile` is the current player.
   void Menu(string profile = "Anna") {
     Level<MainMenuScreen>("main_menu", delegate(MainMenuScreen m) {
-      Sprite chain = m.transform.FindChild("m_chain_anim").GetComponent<Sprite>();
+      Sprite chain = m.GetObject<Sprite>("m_chain_anim");
       chain.colsCount = 4;
       chain.framesCount = 4;
       chain.FPS = 12;
@@ -42,8 +23,6 @@ public class MenuTests : GameTest {
     Wait(0.6f);
   }
 
-  string last { get { return levels[levels.Count - 1]; } }
-
   [Fact]
   public void LogoMovesOnOnceAfterItsTimeOrAClick() {
     Level<LogoScreen>("PellaRaLogo", delegate(LogoScreen s) {
@@ -57,7 +36,7 @@ public class MenuTests : GameTest {
     Assert.Equal("main_menu", last);
     App.LoadScreen("PellaRaLogo");
     Step();
-    Click(Part<Sprite>("m_logo"));
+    Tap("m_logo");
     Wait(1);
     Assert.Equal(2, levels.FindAll(l => l == "main_menu").Count);
   }
@@ -67,20 +46,27 @@ public class MenuTests : GameTest {
     Directory.CreateDirectory(Application.dataPath);
     File.WriteAllBytes(Path.Combine(Application.dataPath, "publisher_logo.jpg"),
       new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 1, 44, 0, 0, 0, 200, 8, 6 });
-    Level<ResellerLogoScreen>("reseller_logo", delegate(ResellerLogoScreen s) { Child<Sprite>(s, "background"); });
-    Start();
-    App.LoadScreen("reseller_logo");
-    Step(2);
+    Load<ResellerLogoScreen>("reseller_logo", delegate(ResellerLogoScreen s) { Child<Sprite>(s, "background"); });
     Texture logo = Part<Sprite>("background").texture;
     Assert.Equal(300, logo.width);
     Assert.Equal(200, logo.height);
   }
 
   [Fact]
-  public void MenuPlayFirstTimeAsksTheModeThenPlays() {
+  public void MenuPlayFirstTimeAsksTheModeWithItsBoxesOppositeThenPlays() {
     Menu();
     Tap("m_playButton");
     Assert.Equal("modeselect", last);
+    ModeSelect s = (ModeSelect)top;
+    Assert.Equal(0, s.result);
+    Tap("m_CasualCheck");
+    Assert.True(s.m_AdvancedCheck.Value);
+    Assert.Equal(1, s.result);
+    Tap("m_AdvancedCheck");
+    Assert.True(s.m_CasualCheck.Value);
+    Assert.False(s.m_AdvancedCheck.Value);
+    Assert.Equal(0, s.result);
+    Assert.False(s.m_AdvancedCheck.GetObject<GameElement>("check").visible);
     Tap("m_AdvancedCheck");
     Tap("m_OkButton");
     Assert.Equal(1, Profiles.current.options.gameType);
@@ -177,22 +163,6 @@ public class MenuTests : GameTest {
   }
 
   [Fact]
-  public void ModeSelectBoxesStayOpposite() {
-    Menu();
-    Tap("m_playButton");
-    ModeSelect s = (ModeSelect)top;
-    Assert.Equal(0, s.result);
-    Tap("m_CasualCheck");
-    Assert.True(s.m_AdvancedCheck.Value);
-    Assert.Equal(1, s.result);
-    Tap("m_AdvancedCheck");
-    Assert.True(s.m_CasualCheck.Value);
-    Assert.False(s.m_AdvancedCheck.Value);
-    Assert.Equal(0, s.result);
-    Assert.False(s.m_AdvancedCheck.GetObject<GameElement>("check").visible);
-  }
-
-  [Fact]
   public void MessageDialogCallsBackBeforeItCloses() {
     Start();
     bool open = false;
@@ -245,39 +215,29 @@ public class MenuTests : GameTest {
 
   [Fact]
   public void CreditsScrollAndCloseToTheMenu() {
-    Level<Credits>("credits", delegate(Credits c) {
+    Load<Credits>("credits", delegate(Credits c) {
       Set(c, "ScrollSpeed", 600f);
       Set(c, "MainFont", new Font());
     });
-    Start();
-    App.LoadLevel("credits");
-    Step();
     CreditsScroll();
     Tap("m_btnClose");
     Assert.Equal("main_menu", last);
   }
 
-  void Bonus() {
-    Level<BonusMenu>("bonus_menu");
-    Start();
-    App.LoadScreen("bonus_menu");
-    Step(2);
-  }
-
   [Fact]
   public void BonusMenuLinksOpenTheirPages() {
     File.WriteAllText(Path.Combine(home, "links.txt"), "STRATEGY_GUIDE=http://guide\nFORUM = http://forum\n");
-    Bonus();
-    TextMesh forum = GameObject.Find("FORUM").GetComponent<TextMesh>();
+    Load<BonusMenu>("bonus_menu");
+    TextMesh forum = Find<TextMesh>("FORUM");
     Assert.Equal("Forum", forum.text);
     Click(forum);
-    Click(GameObject.Find("STRATEGY_GUIDE").transform);
+    Click(Find<Transform>("STRATEGY_GUIDE"));
     Assert.Equal(new[] { "http://forum", "http://guide" }, Application.openedURLs.ToArray());
   }
 
   [Fact]
   public void BonusMenuWithoutLinksSaysSo() {
-    Bonus();
+    Load<BonusMenu>("bonus_menu");
     Assert.Equal("can't find file 'links.txt'", Text());
   }
 }

@@ -2,10 +2,6 @@ using UnityEngine;
 using Xunit;
 
 public class SceneTests : GameTest {
-  static GameElement Zone(string name) {
-    return GameObject.Find(name).GetComponent<GameElement>();
-  }
-
   // A field the scene also looks up by name is that named object in the level: (field, name) pairs.
   static System.Action<Scene> Named(params string[] pairs) {
     return s => {
@@ -13,39 +9,15 @@ public class SceneTests : GameTest {
     };
   }
 
-  string last { get { return levels[levels.Count - 1]; } }
-
-  static string tip { get { return GameObject.Find("tip").GetComponent<TextMesh>().text; } }
-
-  // Loads the level again once the old one is gone, as a portal does.
-  void Reload(string level) {
-    App.LoadLevel(level);
-    Wait(0.6f);
-  }
-
-  // Closes an open zoom and waits for it to fade out.
-  void ClickAside() {
-    Click(new Vector2(1000, 700));
-    Wait(0.5f);
-  }
-
-  void Downstairs() {
-    Level<Scene_20_tower_downstairs>("20_tower_downstairs", null, "tip_ladder", "portal_back", "portal_forward", "zone_zoom_barrel", "zone_zoom_rope");
-    Play("20_tower_downstairs");
-  }
-
   void Cave() {
     Level<Scene_29_cave_entrance>("29_cave_entrance", Named("m_zoneZoomRing", "zone_zoom_ring"), "portal_back", "zone_zoom_sign_slot", "zone_zoom_stairs", "zone_zoom_head", "zone_zoom_wall", "tip_light");
     Play("29_cave_entrance");
   }
 
-  static Transform InZoom(string name) {
-    return App.screenStack.Top().transform.FindChild(name);
-  }
-
   [Fact]
   public void TowerDownstairsLinksTheHiddenObjectSceneWhileItHasAStage() {
-    Downstairs();
+    Towers();
+    Play("20_tower_downstairs");
     Assert.Equal(HOState.State1Enabled, HOState.GetState("20_tower_downstairs_ho"));
     Click(Zone("tip_ladder"));
     Assert.Equal("Die Leiter führt nach oben.", tip);
@@ -61,24 +33,28 @@ public class SceneTests : GameTest {
   }
 
   [Fact]
-  public void TowerUpstairsZoomGivesTheHookOnce() {
-    Level<Scene_21_tower_upstairs>("21_tower_upstairs", null, "portal_up", "portal_down", "zone_zoom_window", "tip_torch");
-    Level<Scene_21_zoom_window>("21_zoom_window");
+  public void TowerUpstairsZoomGivesTheHookOnceAndThePortalLeavesFromUnderTheToolFoundScreen() {
+    Towers();
     Play("21_tower_upstairs");
+    Scene tower = (Scene)top;
     Click(Zone("tip_torch"));
     Assert.Equal("Es ist zu dunkel. Ich brauche eine Fackel.", tip);
     Click(Zone("zone_zoom_window"));
     Assert.Equal("21_zoom_window", last);
-    Click(InZoom("m_zoneTakeHook"));
+    Tap("m_zoneTakeHook");
+    Screen found = top;
+    Assert.IsType<ToolFoundScreen>(found);
     Assert.True(Tools.Have("21_hook"));
-    Assert.Equal("tool_found_screen", last);
     Assert.False(Zone("zone_zoom_window").visible);
-    Tools.Add("20_torch");
-    Reload("21_tower_upstairs");
-    Assert.False(Zone("zone_zoom_window").visible);
-    Assert.False(Zone("tip_torch").visible);
+    Wait(0.5f);
     Click(Zone("portal_up"));
     Assert.Equal("22_light_room_door", last);
+    Assert.Null(top);
+    Wait(0.5f);
+    Assert.False(tower || found);
+    Tools.Add("20_torch");
+    Reload("21_tower_upstairs");
+    Assert.False(Zone("zone_zoom_window").visible || Zone("tip_torch").visible);
   }
 
   [Fact]
@@ -94,7 +70,7 @@ public class SceneTests : GameTest {
     Click(Zone("zone_zoom_lock"));
     Assert.Equal("22_zoom_lock", last);
     GameState.Set("22_door_open", true);
-    ClickAside();
+    CloseZoom();
     Assert.True(Zone("m_portalForward").visible);
     Reload("22_light_room_door");
     Assert.True(Zone("m_portalForward").visible);
@@ -114,9 +90,7 @@ public class SceneTests : GameTest {
     Click(Zone("m_zoneOpenBox"));
     Assert.True(Zone("m_portalMG").visible);
     Click(Zone("m_zoneTakeScrewdriver"));
-    Assert.True(Tools.Have("24_screwdriver"));
-    Assert.Equal("tool_found_screen", last);
-    Click(Zone("m_closeButton"));
+    Found("24_screwdriver");
     Click(Zone("m_portalMG"));
     Assert.Equal("24_mg_lamp_puzzle", last);
     GameState.Set("24_mg_lamp_puzzle_complete", true);
@@ -130,7 +104,7 @@ public class SceneTests : GameTest {
     Click(Zone("zone_zoom_door"));
     Assert.Equal("28_explosive", InventoryPanel.instance.activeTool.name);
     GameState.Set("24_door_open", true);
-    ClickAside();
+    CloseZoom();
     Wait(0.6f);
     Assert.True(Zone("m_animExplosion").visible);
   }
@@ -144,7 +118,7 @@ public class SceneTests : GameTest {
     Assert.Equal("Eine alte Brücke über das Wasser.", tip);
     Click(Zone("zone_zoom_costume"));
     GameState.Set("25_helmet_inplace", true);
-    ClickAside();
+    CloseZoom();
     Assert.True(Zone("m_layerHelmet").visible);
     Hold("20_rope");
     Click(Zone("m_portalWinch"));
@@ -184,13 +158,13 @@ public class SceneTests : GameTest {
     Hold("23_rag");
     Click(Zone("m_zoneApplyRag"));
     Assert.Null(GameObject.Find("tip"));
-    Assert.True(Tools.HaveAlive("29_wet_rag") && !Tools.HaveAlive("23_rag"));
-    Click(Zone("m_closeButton"));
+    Found("29_wet_rag");
+    Assert.False(Tools.HaveAlive("23_rag"));
     Click(Zone("m_zoneTipBridge"));
     Assert.Equal("Ich brauche eine Brücke.", tip);
     Click(Zone("zone_zoom_sign_slot"));
     GameState.Set("29_sign_assembled", true);
-    ClickAside();
+    CloseZoom();
     Assert.True(Zone("zone_zoom_ring").visible && Zone("m_portalMG").visible);
     Assert.False(Zone("m_zoneTipBridge").visible);
     Tools.Remove("29_wet_rag");
@@ -207,23 +181,31 @@ public class SceneTests : GameTest {
     Assert.Equal("30_cave", last);
   }
 
+  // A composite task counts an eye set on an earlier visit; its disable holds when closed early.
   [Fact]
-  public void CompositeTaskCountsAPartDoneOnAnEarlierVisitAndItsDisableHoldsWhenClosedEarly() {
+  public void HeadZoomTakesAnEyeAVisitAndTheCaveShowsEachOnItsSide() {
     Level<Scene_29_zoom_head>("29_zoom_head", null, "background");
     Cave();
     Hold("32_stone_eye");
     Click(Zone("zone_zoom_head"));
-    Click(Zone("m_zoneApplyEyes"));
-    Assert.True(Zone("m_zoneApplyEyes").visible);
-    ClickAside();
-    Hold("18_stone_eye");
+    Tap("m_zoneApplyEyes");
+    Assert.True(Part<Sprite>("m_layerEyeLeft").visible && Zone("m_zoneApplyEyes").visible);
+    CloseZoom();
+    Assert.True(Part<Sprite>("m_layerEyeLeft").visible);
+    Assert.False(Part<Sprite>("m_layerEyeRight").visible);
     Click(Zone("zone_zoom_head"));
-    Assert.True(InZoom("m_layerEyeLeft").GetComponent<Sprite>().visible);
-    Click(Zone("m_zoneApplyEyes"));
+    Assert.True(Part<Sprite>("m_layerEyeLeft").visible);
+    Hold("07_knife");
+    Tap("m_zoneApplyEyes");
+    Assert.True(InventoryPanel.instance.activeTool == null && Tools.HaveAlive("07_knife"));
+    Hold("18_stone_eye");
+    Tap("m_zoneApplyEyes");
+    Assert.True(Part<Sprite>("m_layerEyeRight").visible);
     Assert.False(Zone("m_zoneApplyEyes").visible);
-    ClickAside();
+    CloseZoom();
     Wait(1);
-    Assert.IsType<Scene_29_cave_entrance>(App.screenStack.Top());
+    Assert.IsType<Scene_29_cave_entrance>(top);
+    Assert.True(Part<Sprite>("m_layerEyeRight").visible && GameState.Has("29_zoom_head_disabled"));
     Assert.False(Zone("zone_zoom_head").visible);
     Assert.Equal(true, GameState.Get("29_water_down"));
   }
@@ -241,7 +223,7 @@ public class SceneTests : GameTest {
     Click(Zone("zone_zoom_stairs"));
     Assert.Equal("07_knife", InventoryPanel.instance.activeTool.name);
     GameState.Set("29_knife_used", true);
-    ClickAside();
+    CloseZoom();
     Hold("07_knife");
     Click(Zone("zone_zoom_stairs"));
     Assert.Null(InventoryPanel.instance.activeTool);
@@ -252,7 +234,7 @@ public class SceneTests : GameTest {
     Level<ZoomScene>("29_zoom_sign_slot");
     Cave();
     Click(Zone("zone_zoom_sign_slot"));
-    ClickAside();
+    CloseZoom();
     Click(Zone("button_hint"));
     Assert.Equal(Zone("zone_zoom_stairs").globalPos, Zone("hint_marker").globalPos);
     Tools.Add("23_rag");
@@ -262,22 +244,5 @@ public class SceneTests : GameTest {
     Wait(60);
     Click(Zone("button_hint"));
     Assert.Equal(Zone("m_zoneApplyRag").globalPos, Zone("hint_marker").globalPos);
-  }
-
-  [Fact]
-  public void APieceCountsTowardsItsToolWhichShowsInTheInventoryOnceAllAreFound() {
-    Level<Scene_20_zoom_barrel>("20_zoom_barrel");
-    Downstairs();
-    for (int i = 2; i <= 4; i++) Tools.Add("23_puzzle_block#" + i);
-    Click(Zone("zone_zoom_barrel"));
-    Click(Zone("m_zoneTakeTape"));
-    Click(Zone("m_closeButton"));
-    Click(Zone("m_zoneTakePuzzle"));
-    Assert.Equal(4, Tools.Get("23_puzzle_block").piecesFound);
-    Assert.Null(InventoryPanel.instance.transform.FindChild("slot_23_puzzle_block"));
-    Assert.False(Zone("zone_zoom_barrel").visible);
-    Tools.Add("23_puzzle_block#5");
-    Reload("20_tower_downstairs");
-    Assert.NotNull(InventoryPanel.instance.transform.FindChild("slot_23_puzzle_block"));
   }
 }

@@ -4,31 +4,6 @@ using UnityEngine;
 using Xunit;
 
 public class ShellTests : GameTest {
-  static Screen top { get { return App.screenStack.Top(); } }
-
-  static ActiveZone Zone(string name) {
-    return GameObject.Find(name).GetComponent<ActiveZone>();
-  }
-
-  // A started game showing a plain scene with these zones.
-  Scene Room(params string[] zones) {
-    Level<Scene>("room", null, zones);
-    Start();
-    App.LoadLevel("room");
-    Step(2);
-    return (Scene)top;
-  }
-
-  void Tower() {
-    Level<Scene_21_tower_upstairs>("21_tower_upstairs", null, "portal_up", "portal_down", "zone_zoom_window", "tip_torch");
-    Level<Scene_21_zoom_window>("21_zoom_window");
-    Play("21_tower_upstairs");
-  }
-
-  string Shown() {
-    return ((MessageDialog)top).transform.FindChild("m_textMesh").GetComponent<TextMesh>().text;
-  }
-
   [Fact]
   public void StartLoadsTextToolsAndTheLogo() {
     Start();
@@ -36,8 +11,6 @@ public class ShellTests : GameTest {
     Assert.Equal(110, Tools.Registered().Count);
     Assert.DoesNotContain(Tools.Registered().Values, t => t.localizedName.StartsWith("#"));
     Assert.Equal(new[] { "PellaRaLogo" }, levels.ToArray());
-    Type("addtool 01_key");
-    Assert.Contains("adding 01_key to inventory", log);
   }
 
   [Fact]
@@ -45,8 +18,8 @@ public class ShellTests : GameTest {
     new GameObject("app_root").AddComponent<App>();
     Step(2);
     Assert.Equal(new[] { "message_dialog" }, levels.ToArray());
-    Assert.Equal("Keine Soundkarte gefunden. Das Spiel läuft ohne Ton.", Shown());
-    Click(((MessageDialog)top).m_btnOk);
+    Assert.Equal("Keine Soundkarte gefunden. Das Spiel läuft ohne Ton.", Text());
+    Tap("m_btnOk");
     Assert.Equal("PellaRaLogo", levels[1]);
   }
 
@@ -114,7 +87,8 @@ public class ShellTests : GameTest {
 
   [Fact]
   public void HoverShowsTheZoneCursorAndClicksReachTheNearestObject() {
-    Tower();
+    Towers();
+    Play("21_tower_upstairs");
     Vector2 window = Zone("zone_zoom_window").globalPos;
     MoveTo(window);
     Assert.Equal(Cursor.Type.Zoom, App.currentCursor);
@@ -135,8 +109,8 @@ public class ShellTests : GameTest {
 
   [Fact]
   public void PickingSkipsHiddenAndIgnoringObjectsAndKeepsClicksForTheTargets() {
-    Room("back", "front");
-    ActiveZone back = Zone("back"), front = Zone("front");
+    Load<Scene>("room", null, "back", "front");
+    GameElement back = Zone("back"), front = Zone("front");
     front.transform.position = back.transform.position - new Vector3(0, 0, 1);
     string seen = "";
     back.onMouseClick = r => seen += "b";
@@ -162,8 +136,8 @@ public class ShellTests : GameTest {
 
   [Fact]
   public void DraggedItemIsDroppedPutBackOrAborted() {
-    Room("item");
-    ActiveZone item = Zone("item");
+    Load<Scene>("room", null, "item");
+    GameElement item = Zone("item");
     Vector2 home = item.globalPos, away = new Vector2(500, 500);
     bool accept = false;
     int aborts = 0;
@@ -196,8 +170,8 @@ public class ShellTests : GameTest {
 
   [Fact]
   public void TrackedMouseGoesToTheTrackerOnlyAndTheOverrideWinsOverTheStack() {
-    Room("zone");
-    ActiveZone zone = Zone("zone");
+    Load<Scene>("room", null, "zone");
+    GameElement zone = Zone("zone");
     zone.cursor = Cursor.Type.Zoom;
     int entered = 0;
     zone.onMouseEnter = r => entered++;
@@ -223,7 +197,7 @@ public class ShellTests : GameTest {
 
   [Fact]
   public void LosingFocusPausesFreezesAndMutes() {
-    Scene room = Room();
+    Scene room = Load<Scene>("room");
     AudioSystem.PlayMusic("mayak_killer_2");
     AudioSource music = App.instance.gameObject.GetComponentsInChildren<AudioSource>()[0];
     App.LoadLevel("later", 0.5f);
@@ -237,15 +211,7 @@ public class ShellTests : GameTest {
     Assert.Same(room, top);
     Assert.Equal(1, music.volume);
     Wait(0.5f);
-    Assert.Equal("later", levels[levels.Count - 1]);
-  }
-
-  [Fact]
-  public void FullscreenToggles() {
-    Start();
-    Assert.True(UnityEngine.Screen.fullScreen);
-    App.FullscreenModeChanged();
-    Assert.False(UnityEngine.Screen.fullScreen);
+    Assert.Equal("later", last);
   }
 
   [Fact]
@@ -256,17 +222,17 @@ public class ShellTests : GameTest {
     UnityEngine.Screen.height = 700;
     Start();
     Assert.True(UnityEngine.Screen.fullScreen);
-    Assert.Equal("Die Bildschirmauflösung ist zu klein. Das Spiel läuft im Vollbildmodus.", Shown());
+    Assert.Equal("Die Bildschirmauflösung ist zu klein. Das Spiel läuft im Vollbildmodus.", Text());
     App.ShowFullscreenChangeForbidden();
-    Click(((MessageDialog)top).m_btnOk);
+    Tap("m_btnOk");
     App.OverrideCursor(Cursor.Type.Hand);
     App.FullscreenModeChanged();
     Step(2);
     Assert.True(UnityEngine.Screen.fullScreen);
     Assert.Equal(new[] { "PellaRaLogo", "message_dialog", "message_dialog" }, levels.ToArray());
-    Assert.Equal("Bei dieser Bildschirmauflösung ist der Fenstermodus nicht möglich.", Shown());
+    Assert.Equal("Bei dieser Bildschirmauflösung ist der Fenstermodus nicht möglich.", Text());
     Assert.Equal(Cursor.Type.Default, App.currentCursor);
-    Click(((MessageDialog)top).m_btnOk);
+    Tap("m_btnOk");
     Assert.Equal(Cursor.Type.Hand, App.currentCursor);
   }
 
@@ -283,11 +249,12 @@ public class ShellTests : GameTest {
   }
 
   [Fact]
-  public void QuitSavesTheProfileAndTheNextStartResumesIt() {
+  public void QuitSavesTheProfileWithTheToggledScreenModeAndTheNextStartResumesIt() {
     Play("x");
     Type("addtool 01_key");
     Type("setstate door open");
     App.FullscreenModeChanged();
+    Assert.False(UnityEngine.Screen.fullScreen);
     Restart();
     Assert.Equal("player", Profiles.current.name);
     Assert.False(UnityEngine.Screen.fullScreen);
@@ -297,7 +264,7 @@ public class ShellTests : GameTest {
 
   [Fact]
   public void PushedScreenFreezesTheOneBelowAndPopUndoesIt() {
-    Scene room = Room("zone");
+    Scene room = Load<Scene>("room", null, "zone");
     int clicks = 0;
     Zone("zone").onMouseClick = r => clicks++;
     MessageDialog.DoShow("message_dialog", "hallo");
@@ -314,22 +281,5 @@ public class ShellTests : GameTest {
     Assert.False(dialog);
     Click(Zone("zone"));
     Assert.Equal(1, clicks);
-  }
-
-  [Fact]
-  public void UnderAScreenThatDoesNotFreezeTheSceneRunsAndLoadLevelClearsTheStack() {
-    Tower();
-    Scene tower = (Scene)top;
-    Click(Zone("zone_zoom_window"));
-    Click(top.transform.FindChild("m_zoneTakeHook"));
-    Screen found = top;
-    Assert.IsType<ToolFoundScreen>(found);
-    Wait(0.5f);
-    Click(Zone("portal_up"));
-    Assert.Equal("22_light_room_door", levels[levels.Count - 1]);
-    Assert.Null(top);
-    Wait(0.5f);
-    Assert.False(tower);
-    Assert.False(found);
   }
 }

@@ -8,36 +8,27 @@ public class ZoomTests : GameTest {
   string zoomName;
 
   public ZoomTests() {
-    Level<Scene>("blank");
+    Level<QuestScene>("blank");
   }
 
+  // Zones named as in the scene data (m_zoneTakeRope is zone_take_rope), the content raised.
   void Zoom<T>(string name, Action<T> setup = null, params string[] children) where T : ZoomScene {
     Level<T>(name, delegate(T s) {
-      NameZones(s);
+      Raise(s);
+      foreach (Transform t in s.gameObject.GetComponentsInChildren<Transform>())
+        if (t.name.StartsWith("m_zone")) t.name = Regex.Replace(t.name.Substring(2), "(?<=[a-z])(?=[A-Z])", "_").ToLower();
       if (setup != null) setup(s);
     }, children);
   }
 
-  // Zones named as in the scene data (m_zoneTakeRope is zone_take_rope), the content above the
-  // inventory bar, which lies in front of the scenes.
-  static void NameZones(Component scene) {
-    scene.transform.localPosition = new Vector3(0, 200, 0);
-    foreach (Transform t in scene.gameObject.GetComponentsInChildren<Transform>())
-      if (t.name.StartsWith("m_zone")) t.name = Regex.Replace(t.name.Substring(2), "(?<=[a-z])(?=[A-Z])", "_").ToLower();
-  }
-
-  // Opens the zoom over a blank scene as its link does; again, over the blank scene reloaded.
+  // Opens the zoom over a plain quest scene as its link does; again, over that scene reloaded.
   void Open<T>(string name, Action<T> setup = null, params string[] children) where T : ZoomScene {
     if (!builders.ContainsKey(name)) Zoom(name, setup, children);
-    if (App.instance == null) {
-      Play("blank");
-    } else {
-      App.LoadLevel("blank");
-      Wait(0.5f);
-    }
+    if (App.instance == null) Play("blank");
+    else Reload("blank");
     App.LoadScreen(name);
     Step(2);
-    zoom = GameObject.Find(name).GetComponent<T>();
+    zoom = Find<T>(name);
     zoomName = name;
   }
 
@@ -46,14 +37,14 @@ public class ZoomTests : GameTest {
     zoomName = zoom.name;
   }
 
-  void Zone(string name, string tool = null) {
+  void Use(string name, string tool = null) {
     if (tool != null) Hold(tool);
     Click(zoom.GetObject<Transform>(name));
   }
 
   // A wrong tool goes back to the inventory.
   void Wrong(string zone, string tool) {
-    Zone(zone, tool);
+    Use(zone, tool);
     Assert.Null(InventoryPanel.instance.activeTool);
     Assert.True(Tools.HaveAlive(tool));
   }
@@ -62,22 +53,8 @@ public class ZoomTests : GameTest {
     return zoom.GetObject<GameElement>(name).visible;
   }
 
-  void Found(string tool) {
-    ToolFoundScreen s = (ToolFoundScreen)App.screenStack.Top();
-    Assert.Equal(Tools.Get(tool).localizedName, s.m_toolNameTitle.text);
-    Click(s.m_fade);
-    Wait(0.5f);
-    Assert.True(Tools.HaveAlive(tool));
-  }
-
-  // A click beside the content; the zoom then fades out for half a second.
-  void CloseZoom() {
-    Click(new Vector2(1000, 700));
-    Wait(0.5f);
-  }
-
   void Tip(string id) {
-    Assert.Equal(Localization.GetString(id, "tips"), zoom.GetObject<TextMesh>("tip").text);
+    Assert.Equal(Localization.GetString(id, "tips"), tip);
   }
 
   bool Disabled() {
@@ -87,7 +64,7 @@ public class ZoomTests : GameTest {
   [Fact]
   public void RopeZoomGivesTheRope() {
     Open<Scene_20_zoom_rope>("20_zoom_rope");
-    Zone("zone_take_rope");
+    Use("zone_take_rope");
     Found("20_rope");
     Assert.True(Disabled());
     Open<Scene_20_zoom_rope>("20_zoom_rope");
@@ -98,30 +75,35 @@ public class ZoomTests : GameTest {
   [Fact]
   public void StrawZoomUncoversTheScoopLayerByLayer() {
     Open<Scene_19_zoom_straw>("19_zoom_straw");
-    Zone("zone_straw1");
+    Use("zone_straw1");
     Assert.False(Shown("zone_straw3"));
     Open<Scene_19_zoom_straw>("19_zoom_straw");
     Assert.False(Shown("m_straw1"));
-    Zone("zone_straw2");
-    Zone("zone_straw3");
-    Zone("zone_take_scoop");
+    Use("zone_straw2");
+    Use("zone_straw3");
+    Use("zone_take_scoop");
     Assert.True(GameState.Has("19_straw_use_3"));
     Assert.True(Disabled());
     Found("19_scoop");
   }
 
   [Fact]
-  public void BarrelZoomDisablesOnceTapeAndBlockAreTaken() {
+  public void BarrelZoomGivesTheTapeAndABlockPieceThatShowsInTheInventoryOnceAllAreFound() {
     Open<Scene_20_zoom_barrel>("20_zoom_barrel");
-    Zone("zone_take_puzzle");
+    for (int i = 2; i <= 4; i++) Tools.Add("23_puzzle_block#" + i);
+    Use("zone_take_puzzle");
     Found("23_puzzle_block");
     Assert.False(Disabled());
     Open<Scene_20_zoom_barrel>("20_zoom_barrel");
     Assert.False(Shown("m_puzzleBlock"));
-    Zone("zone_take_tape");
+    Use("zone_take_tape");
     Found("20_tape");
-    Assert.Equal(1, Tools.Get("23_puzzle_block").piecesFound);
     Assert.True(Disabled());
+    Assert.Equal(4, Tools.Get("23_puzzle_block").piecesFound);
+    Assert.Null(InventoryPanel.instance.transform.FindChild("slot_23_puzzle_block"));
+    Tools.Add("23_puzzle_block#5");
+    Reload("blank");
+    Assert.NotNull(InventoryPanel.instance.transform.FindChild("slot_23_puzzle_block"));
   }
 
   [Fact]
@@ -129,14 +111,14 @@ public class ZoomTests : GameTest {
     Open<Scene_22_zoom_lock>("22_zoom_lock");
     Wrong("zone_apply_key", "20_torch");
     Tip("20_lock_1");
-    Zone("zone_apply_key", "26_key");
+    Use("zone_apply_key", "26_key");
     Assert.False(Tools.HaveAlive("26_key"));
     Open<Scene_22_zoom_lock>("22_zoom_lock");
     Assert.True(Shown("m_key"));
-    Zone("zone_use_key");
+    Use("zone_use_key");
     Assert.True(GameState.Has("22_door_open"));
     Assert.True(Disabled());
-    Assert.Equal(zoom, App.screenStack.Top());
+    Assert.Same(zoom, top);
     Wait(1);
     Assert.Null(zoom.screenStack);
   }
@@ -145,15 +127,15 @@ public class ZoomTests : GameTest {
   public void TorchZoomTakesTheTorchThenTheMatches() {
     Open<Scene_22_zoom_torch>("22_zoom_torch", s => { Child<Sprite>(s, "background"); Child<ActiveZone>(s, "tip_bracket"); });
     Wrong("zone_apply_torch", "03_matches");
-    Zone("zone_apply_torch", "20_torch");
+    Use("zone_apply_torch", "20_torch");
     Assert.True(GameState.Has("22_torch_inplace"));
-    Zone("zone_apply_matches", "03_matches");
+    Use("zone_apply_matches", "03_matches");
     Assert.True(GameState.Has("22_torch_burns"));
     Assert.Equal(4, HOState.GetState("20_tower_downstairs_ho"));
     Open<Scene_22_zoom_torch>("22_zoom_torch");
     Assert.True(Shown("m_animTorch"));
     Assert.False(Shown("zone_apply_matches"));
-    Zone("m_tipScheme");
+    Use("m_tipScheme");
     Tip("20_scheme");
   }
 
@@ -161,11 +143,11 @@ public class ZoomTests : GameTest {
   public void DoorZoomTakesExplosiveThenMatches() {
     Open<Scene_24_zoom_door>("24_zoom_door");
     Wrong("zone_apply_explosive", "03_matches");
-    Zone("zone_apply_explosive", "28_explosive");
+    Use("zone_apply_explosive", "28_explosive");
     Assert.True(GameState.Has("24_apply_explosive"));
     Open<Scene_24_zoom_door>("24_zoom_door");
     Assert.True(Shown("m_animExplosives"));
-    Zone("zone_apply_matches", "03_matches");
+    Use("zone_apply_matches", "03_matches");
     Assert.True(GameState.Has("24_door_open"));
     Assert.True(Tools.HaveAlive("03_matches"));
     Wait(2);
@@ -176,15 +158,15 @@ public class ZoomTests : GameTest {
   [Fact]
   public void ButtonZoomStartsTheWinchOnlyWhenReady() {
     Open<Scene_25_zoom_button>("25_zoom_button");
-    Zone("zone_apply_button", "31_button");
-    Zone("zone_push_button");
+    Use("zone_apply_button", "31_button");
+    Use("zone_push_button");
     Wait(1.5f);
     Tip("25_winch_not_working");
     GameState.Set("25_rope_attached_to_scuba", true);
     GameState.Set("25_wire_fixed", true);
     Open<Scene_25_zoom_button>("25_zoom_button");
     Assert.True(Shown("m_layerButton"));
-    Zone("zone_push_button");
+    Use("zone_push_button");
     Assert.True(GameState.Has("25_winch_active"));
     Wait(1.5f);
     Assert.True(Disabled());
@@ -196,12 +178,12 @@ public class ZoomTests : GameTest {
     GameState.Set("25_rope_inplace", true);
     Open<Scene_25_zoom_costume>("25_zoom_costume");
     Wrong("zone_apply_helmet", "21_hook");
-    Zone("zone_apply_helmet", "19_helmet");
-    Zone("zone_apply_hook", "21_hook");
+    Use("zone_apply_helmet", "19_helmet");
+    Use("zone_apply_hook", "21_hook");
     Open<Scene_25_zoom_costume>("25_zoom_costume");
     Assert.True(Shown("m_layerHelmet"));
     Assert.True(Shown("m_layerHook"));
-    Zone("zone_use_hook");
+    Use("zone_use_hook");
     Assert.True(GameState.Has("25_rope_attached_to_scuba"));
     Wait(1);
     Assert.True(Disabled());
@@ -213,14 +195,14 @@ public class ZoomTests : GameTest {
     Profiles.current.journal.GoalsAdd("goals_page_29_0");
     Tools.Add("23_sign_key_part");
     Tools.Add("26_sign_key_part");
-    Zone("zone_take_stone1");
-    Zone("zone_take_stone2");
+    Use("zone_take_stone1");
+    Use("zone_take_stone2");
     Open<Scene_27_zoom_stones>("27_zoom_stones");
     Assert.False(Shown("m_stone2"));
-    Zone("zone_take_stone3");
-    Zone("zone_take_stone4");
-    Zone("zone_take_stone5");
-    Zone("zone_take_key_part");
+    Use("zone_take_stone3");
+    Use("zone_take_stone4");
+    Use("zone_take_stone5");
+    Use("zone_take_key_part");
     Found("27_sign_key_part");
     Assert.Equal(0, Profiles.current.journal.GoalsCount);
     Assert.True(Disabled());
@@ -230,17 +212,17 @@ public class ZoomTests : GameTest {
   public void ChestZoomOpensTheNotebookZoom() {
     Zoom<Scene_28_zoom_notebook>("28_zoom_notebook", s => Child<Sprite>(s, "background"));
     Open<Scene_28_zoom_chest>("28_zoom_chest", null, "tip_clothing");
-    Zone("m_gasJet");
+    Use("m_gasJet");
     Found("28_gas_jet_cap");
-    Zone("zone_open_notebook");
-    Zone("zone_read_notebook");
+    Use("zone_open_notebook");
+    Use("zone_read_notebook");
     ZoomScene chest = zoom;
     Opened();
     Assert.True(GameState.Has("28_saw_scheme"));
-    Zone("zone_take_note");
+    Use("zone_take_note");
     Click(new Vector2(500, 500));
     Assert.Equal(1, Profiles.current.journal.PagesCount);
-    Zone("zone_take_ring");
+    Use("zone_take_ring");
     Found("17_hatch_ring");
     CloseZoom();
     zoom = chest;
@@ -257,24 +239,24 @@ public class ZoomTests : GameTest {
     Open<Scene_28_zoom_table>("28_zoom_table");
     Wrong("zone_apply_dry_resin", "03_matches");
     Tip("28_matches_to_empty_bowl");
-    Zone("zone_apply_dry_resin", "06_dry_resin");
-    Zone("zone_apply_matches", "03_matches");
+    Use("zone_apply_dry_resin", "06_dry_resin");
+    Use("zone_apply_matches", "03_matches");
     Assert.True(Tools.HaveAlive("03_matches"));
-    Zone("zone_take_resin");
+    Use("zone_take_resin");
     Found("28_resin");
-    Zone("zone_tip_fire", "28_gas_jet_cap");
-    Zone("zone_take_gas_jet");
+    Use("zone_tip_fire", "28_gas_jet_cap");
+    Use("zone_take_gas_jet");
     Found("28_gas_jet");
-    Zone("zone_take_valve");
+    Use("zone_take_valve");
     Found("18_valve");
-    Zone("zone_apply_capsula", "09_capsule");
-    Zone("zone_apply_saw", "06_saw");
+    Use("zone_apply_capsula", "09_capsule");
+    Use("zone_apply_saw", "06_saw");
     Wait(2);
-    Zone("zone_take_scroll");
-    Zone("zone_zoom_scroll");
+    Use("zone_take_scroll");
+    Use("zone_zoom_scroll");
     ZoomScene table = zoom;
     Opened();
-    Zone("chest_key");
+    Use("chest_key");
     Found("28_chest_key");
     Assert.Equal(4, HOState.GetState("09_cemetery_ship_ho"));
     CloseZoom();
@@ -282,10 +264,10 @@ public class ZoomTests : GameTest {
     Assert.False(Shown("m_captainKey"));
     Wrong("zone_apply_powder", "02_cork");
     Tip("28_cork_before_powder");
-    Zone("zone_apply_powder", "02_powder_flask_full");
-    Zone("zone_apply_cork", "02_cork");
-    Zone("zone_apply_wick", "10_wick");
-    Zone("zone_take_explosive");
+    Use("zone_apply_powder", "02_powder_flask_full");
+    Use("zone_apply_cork", "02_cork");
+    Use("zone_apply_wick", "10_wick");
+    Use("zone_take_explosive");
     Found("28_explosive");
     Open<Scene_28_zoom_table>("28_zoom_table");
     Assert.False(Shown("zone_take_explosive"));
@@ -294,40 +276,15 @@ public class ZoomTests : GameTest {
   }
 
   [Fact]
-  public void HeadZoomTakesBothEyesAndTheCaveShowsEachOnItsSide() {
-    Level<Scene_29_cave_entrance>("29_cave_entrance", NameZones, "portal_back", "zone_zoom_sign_slot", "zone_zoom_stairs", "zone_zoom_head", "zone_zoom_wall", "tip_light");
-    Zoom<Scene_29_zoom_head>("29_zoom_head", s => Child<Sprite>(s, "background"));
-    Play("29_cave_entrance");
-    Scene cave = Scene.CurrentScene;
-    Hold("32_stone_eye");
-    Click(cave.GetObject<ActiveZone>("zone_zoom_head"));
-    Opened();
-    Zone("zone_apply_eyes");
-    Assert.True(Shown("m_layerEyeLeft"));
-    CloseZoom();
-    Assert.True(cave.GetObject<Sprite>("m_layerEyeLeft").visible);
-    Assert.False(cave.GetObject<Sprite>("m_layerEyeRight").visible);
-    Click(cave.GetObject<ActiveZone>("zone_zoom_head"));
-    Opened();
-    Assert.True(Shown("m_layerEyeLeft"));
-    Wrong("zone_apply_eyes", "07_knife");
-    Zone("zone_apply_eyes", "18_stone_eye");
-    Assert.True(Shown("m_layerEyeRight"));
-    Wait(1);
-    Assert.True(Disabled());
-    Assert.True(cave.GetObject<Sprite>("m_layerEyeRight").visible);
-  }
-
-  [Fact]
   public void RingZoomTakesRingThenLadder() {
     Open<Scene_29_zoom_ring>("29_zoom_ring");
     Wrong("zone_apply_ring", "23_rope_ladder");
     Tip("29_apply_ring");
-    Zone("zone_apply_ring", "32_ring");
+    Use("zone_apply_ring", "32_ring");
     Assert.True(GameState.Has("29_ladder_ring_inplace"));
     Open<Scene_29_zoom_ring>("29_zoom_ring");
     Assert.True(Shown("m_layerRing"));
-    Zone("zone_apply_rope_ladder", "23_rope_ladder");
+    Use("zone_apply_rope_ladder", "23_rope_ladder");
     Assert.True(GameState.Has("29_ladder_inplace"));
     Wait(1);
     Assert.True(Disabled());
@@ -336,12 +293,12 @@ public class ZoomTests : GameTest {
   [Fact]
   public void SignSlotZoomAssemblesTheSign() {
     Open<Scene_29_zoom_sign_slot>("29_zoom_sign_slot");
-    Zone("zone_apply_sign_part", "26_sign_key_part");
+    Use("zone_apply_sign_part", "26_sign_key_part");
     Open<Scene_29_zoom_sign_slot>("29_zoom_sign_slot");
     Assert.True(Shown("m_26signPart"));
     Wrong("zone_apply_sign_part", "07_knife");
-    Zone("zone_apply_sign_part", "27_sign_key_part");
-    Zone("zone_apply_sign_part", "23_sign_key_part");
+    Use("zone_apply_sign_part", "27_sign_key_part");
+    Use("zone_apply_sign_part", "23_sign_key_part");
     Assert.True(GameState.Has("29_sign_assembled"));
     Assert.Equal(2, Profiles.current.journal.GoalsCount);
     Wait(1);
@@ -351,16 +308,16 @@ public class ZoomTests : GameTest {
   [Fact]
   public void StairsZoomGivesBlockAndJewel() {
     Open<Scene_29_zoom_stairs>("29_zoom_stairs");
-    Zone("zone_take_puzzle");
+    Use("zone_take_puzzle");
     Found("23_puzzle_block");
     Wrong("zone_apply_knife", "20_brush");
     Tip("29_apply_knife");
-    Zone("zone_apply_knife", "07_knife");
+    Use("zone_apply_knife", "07_knife");
     Assert.True(Tools.HaveAlive("07_knife"));
     Assert.True(Shown("zone_take_jewel"));
     Open<Scene_29_zoom_stairs>("29_zoom_stairs");
     Assert.True(Shown("zone_take_jewel"));
-    Zone("zone_take_jewel");
+    Use("zone_take_jewel");
     Found("29_jewel");
     Assert.True(Disabled());
   }
@@ -372,9 +329,9 @@ public class ZoomTests : GameTest {
     Tip("29_brush2dirt");
     Wrong("zone_apply_rag", "23_rag");
     Tip("29_dryrag2dirt");
-    Zone("zone_apply_rag", "29_wet_rag");
+    Use("zone_apply_rag", "29_wet_rag");
     Assert.True(GameState.Has("29_sign_sawn"));
-    Zone("zone_tip_sign");
+    Use("zone_tip_sign");
     Tip("29_sign_on_wall");
     Open<Scene_29_zoom_wall>("29_zoom_wall");
     Assert.True(Shown("zone_tip_sign"));
@@ -388,7 +345,7 @@ public class ZoomTests : GameTest {
     Assert.Equal("blank", Scene.CurrentScene.name);
     Assert.Equal(true, GameState.Get("29_zoom_wall_has_tasks"));
     Open<Scene_29_zoom_wall>("29_zoom_wall");
-    Zone("zone_apply_rag", "29_wet_rag");
+    Use("zone_apply_rag", "29_wet_rag");
     CloseZoom();
     Assert.Equal(false, GameState.Get("29_zoom_wall_has_tasks"));
     Assert.False(Disabled());
