@@ -43,9 +43,12 @@ public class ApplyToolTask : Task {
     Scene.m_dontDropTool = true;
     if(!m_keepTool) {
       Tools.Remove(m_toolName);
-      InventoryPanel.Reload();
     }
 
     base.Complete();
+    // Rebuilt after the callback, which may add a tool (the cave's wet rag).
+    if(!m_keepTool) {
+      InventoryPanel.Reload();
+    }
   }
 }

@@ -92,14 +92,13 @@ public class Scene_25_zoom_costume : ZoomScene {
 			if (GameState.Has("25_helmet_inplace")) {
 				PlaySound("25/use_hook");
 
-				Scene_25_bridge.TipReadyToDive();
-
 				m_tipCostume.Show();
 				m_tipCostume.ignoreMouse = false;
 
 				// This flag drives the bridge's rope layer and the winch check, so the zoom closes
 				// after 1 second and the bridge rebuilds its layers.
 				GameState.Set("25_rope_attached_to_scuba", true);
+				Scene_25_bridge.TipReadyToDive();
 				ShowTipOnClick(m_tipCostume, "25_i_can_dive");
 
 				m_zoneUseHook.Hide();

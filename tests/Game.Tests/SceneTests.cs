@@ -158,6 +158,7 @@ public class SceneTests : GameTest {
     Hold("23_rag");
     Click(Zone("m_zoneApplyRag"));
     Assert.Null(GameObject.Find("tip"));
+    Assert.NotNull(InventoryPanel.instance.transform.FindChild("slot_29_wet_rag"));
     Found("29_wet_rag");
     Assert.False(Tools.HaveAlive("23_rag"));
     Click(Zone("m_zoneTipBridge"));

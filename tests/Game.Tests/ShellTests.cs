@@ -54,8 +54,8 @@ public class ShellTests : GameTest {
   [Fact]
   public void LoadlevelFindsTheLevelByNumberPostfixAndIndex() {
     Start();
-    foreach (string line in new[] { "loadlevel 21", "loadlevel 28 zoom 2", "loadlevel 20 ho", "loadlevel 28 mg", "loadlevel x", "loadlevel -1", "loadlevel 99", "loadlevel 28 zoom x" }) Type(line);
-    Assert.Equal(new[] { "PellaRaLogo", "21_tower_upstairs", "28_zoom_notebook", "20_tower_downstairs_ho", "28_mg_barrel" }, levels.ToArray());
+    foreach (string line in new[] { "loadlevel 21", "loadlevel 28 zoom 2", "loadlevel 20 ho", "loadlevel 28 mg", "loadlevel 27 zoom 1", "loadlevel x", "loadlevel -1", "loadlevel 99", "loadlevel 28 zoom x" }) Type(line);
+    Assert.Equal(new[] { "PellaRaLogo", "21_tower_upstairs", "28_zoom_notebook", "20_tower_downstairs_ho", "28_mg_barrel", "27_zoom_stones" }, levels.ToArray());
     Assert.EndsWith("first argument should be integer\nlevel num should be positive.\nlevel not found\nsub level index should be integer\n", log);
   }
 

@@ -183,8 +183,9 @@ public class ZoomTests : GameTest {
     Open<Scene_25_zoom_costume>("25_zoom_costume");
     Assert.True(Shown("m_layerHelmet"));
     Assert.True(Shown("m_layerHook"));
+    GameState.Set("25_wire_fixed", true);
     Use("zone_use_hook");
-    Assert.True(GameState.Has("25_rope_attached_to_scuba"));
+    Tip("25_ready_to_dive");
     Wait(1);
     Assert.True(Disabled());
   }
