@@ -23,11 +23,20 @@ public class ExtrasTests : GameTest {
     Step(2);
   }
 
-  // A viewer's images under it, its buttons beside it; the extras screen makes it active.
+  // The extras level with the pages that `pages` puts under it, a tab for each.
+  void Extras(Action<ExtrasScreen> pages) {
+    Load<ExtrasScreen>("extras", s => {
+      pages(s);
+      List<ExtraPage> list = s.GetObjects<ExtraPage>();
+      Set(s, "m_pages", list);
+      Set(s, "m_tabs", list.ConvertAll(p => Child<Button>(s, "tab_" + p.name)));
+    });
+  }
+
+  // A viewer's images under it, its buttons beside it.
   ExtraImageViewer Viewer(ExtraImageViewer v, params Texture[] textures) {
     Fill(v, v.transform.parent);
     foreach (Texture t in textures) Child<Sprite>(v, t.name).texture = t;
-    v.IsActive = true;
     return v;
   }
 
@@ -38,7 +47,7 @@ public class ExtrasTests : GameTest {
   [Fact]
   public void ImageViewerPagesWithTheButtonsOffAtTheEnds() {
     ExtraImageViewer v = null;
-    Load<ExtraPage>("extras", p => v = Viewer(Child<ExtraImageViewer>(p, "viewer"), Tex("a"), Tex("b"), Tex("c")));
+    Extras(s => v = Viewer(Child<ExtraImageViewer>(s, "viewer"), Tex("a"), Tex("b"), Tex("c")));
     Button left = Find<Button>("m_btnLeft"), right = Find<Button>("m_btnRight");
     Assert.False(left.enabled);
     Click(right);
@@ -57,7 +66,7 @@ public class ExtrasTests : GameTest {
   [Fact]
   public void MovieViewerPlaysOnlyTheShownVideo() {
     ExtraImageViewer v = null;
-    Load<ExtraPage>("extras", p => v = Viewer(Child<ExtraMovieViewer>(p, "viewer"), new MovieTexture { name = "a" }, new MovieTexture { name = "b" }));
+    Extras(s => v = Viewer(Child<ExtraMovieViewer>(s, "viewer"), new MovieTexture { name = "a" }, new MovieTexture { name = "b" }));
     List<Sprite> movies = v.GetObjects<Sprite>();
     Assert.Equal(new[] { true, false }, movies.ConvertAll(s => s.movie.isPlaying));
     Click(Find<Button>("m_btnRight"));
@@ -70,7 +79,11 @@ public class ExtrasTests : GameTest {
     Directory.CreateDirectory(pictures);
     Directory.CreateDirectory(Path.Combine(Application.dataPath, "concept"));
     File.WriteAllText(Path.Combine(Application.dataPath, "concept", "b.jpg"), "jpg b");
-    Load<ExtraConceptArtPage>("extras", p => Viewer(p.GetObject<ExtraImageViewer>("m_viewer"), Tex("a"), Tex("b")));
+    Extras(s => {
+      ExtraConceptArtPage p = Child<ExtraConceptArtPage>(s, "concept");
+      Fill(p, p.transform);
+      Viewer(p.GetObject<ExtraImageViewer>("m_viewer"), Tex("a"), Tex("b"));
+    });
     Click(Find<Button>("m_btnRight"));
     Click(Find<Button>("m_btnSave"));
     Assert.Equal("jpg b", File.ReadAllText(Path.Combine(pictures, "b.jpg")));
@@ -78,21 +91,49 @@ public class ExtrasTests : GameTest {
     Assert.Contains("b.jpg", Text());
   }
 
+  ExtraMusicPage MusicPage(ExtrasScreen s) {
+    ExtraMusicPage p = Child<ExtraMusicPage>(s, "music");
+    Fill(p, p.transform);
+    List<Sprite> tracks = (List<Sprite>)typeof(ExtraMusicPage).GetField("m_imageTracks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p);
+    for (int i = 0; i < 3; i++) {
+      tracks.Add(Child<Sprite>(p, "track" + i));
+      tracks[i].pos = new Vector2(500, 600 - 80 * i);
+    }
+    p.GetObject<Sprite>("m_mark").pos = new Vector2(600, 600);
+    p.GetObject<Sprite>("m_volumeArrow").gameObject.AddComponent<Animator>();
+    ExtraProgressBar bar = p.GetObject<ExtraProgressBar>("m_brogrssBar");
+    Fill(bar, bar.transform);
+    return p;
+  }
+
   ExtraMusicPage Music() {
-    ExtraMusicPage page = Load<ExtraMusicPage>("extras", p => {
-      List<Sprite> tracks = (List<Sprite>)typeof(ExtraMusicPage).GetField("m_imageTracks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p);
-      for (int i = 0; i < 3; i++) {
-        tracks.Add(Child<Sprite>(p, "track" + i));
-        tracks[i].pos = new Vector2(500, 600 - 80 * i);
-      }
-      p.GetObject<Sprite>("m_mark").pos = new Vector2(600, 600);
-      p.GetObject<Sprite>("m_volumeArrow").gameObject.AddComponent<Animator>();
-      ExtraProgressBar bar = p.GetObject<ExtraProgressBar>("m_brogrssBar");
-      Fill(bar, bar.transform);
-    });
-    page.Enable();
-    page.Activate();
+    ExtraMusicPage page = null;
+    Extras(s => page = MusicPage(s));
     return page;
+  }
+
+  // The first page shows; a tab leaves it for its own page, whose pictures load from Resources.
+  [Fact]
+  public void ExtrasTabsSwitchPagesAndBackGoesToTheMainMenu() {
+    ExtraImageViewer viewer = null;
+    Extras(s => {
+      MusicPage(s);
+      viewer = Viewer(Child<ExtraImageViewer>(s, "viewer"));
+      Set(viewer, "m_resourcesPath", "vexi_shared_res/tools");
+      Set(viewer, "m_dynamicInitialized", true);
+    });
+    Assert.Null(GameObject.Find("viewer"));
+    Tap("tab_viewer");
+    Assert.Null(GameObject.Find("music"));
+    Assert.Equal("dummy_item", viewer.CurrentImage.name);
+    Click(Find<Button>("m_btnRight"));
+    Assert.Equal("dummy_item_icon", viewer.CurrentImage.name);
+    Tap("tab_music");
+    Assert.False(viewer.IsActive);
+    Click(Find<Button>("m_btnNext"));
+    Assert.Equal(520, Find<Sprite>("m_mark").pos.y);
+    Tap("m_btnBack");
+    Assert.Equal("main_menu", last);
   }
 
   [Fact]
