@@ -20,6 +20,10 @@ public static class Profiles {
     get { return s_current; }
   }
 
+  public static List<Profile> list {
+    get { return s_profiles; }
+  }
+
   public static List<string> corruptProfiles {
     get { return s_corruptProfiles; }
   }
@@ -79,6 +83,20 @@ public static class Profiles {
     s_profiles.Add(profile);
     if(makeCurrent) {
       s_current = profile;
+    }
+  }
+
+  // Makes the profile current and saves it as the one the next start loads.
+  public static void Choose(Profile profile) {
+    s_current = profile;
+    Save();
+  }
+
+  public static void Delete(Profile profile) {
+    s_profiles.Remove(profile);
+    File.Delete(profile.fileName);
+    if(s_current == profile) {
+      s_current = null;
     }
   }
 

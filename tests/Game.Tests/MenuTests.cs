@@ -130,6 +130,37 @@ public class MenuTests : GameTest {
   }
 
   [Fact]
+  public void ProfilesChooseAddAndDeleteDownToNone() {
+    // The list apart from the buttons.
+    Level<ProfilesScreen>("profiles", s => s.GetObject<Transform>("m_list").localPosition = new Vector3(500, 600, 0));
+    Menu();
+    Profiles.AddProfile("Bert", false);
+    Profiles.Save();
+    Tap("m_btnProfile");
+    Click(Find<TextMesh>("Bert"));
+    Wait(0.6f);
+    Assert.Equal("Bert", Part<TextMesh>("m_playerName").text);
+    Restart();
+    App.LoadLevel("main_menu");
+    Wait(0.6f);
+    Assert.Equal("Bert", Part<TextMesh>("m_playerName").text);
+    Tap("m_btnProfile");
+    Tap("m_btnNew");
+    Type("Cleo");
+    Step(2);
+    Assert.NotNull(Find<TextMesh>("Cleo"));
+    Tap("m_btnDelete");
+    Assert.False(File.Exists(Path.Combine(Profiles.GetSavePath(), "Cleo.profile")));
+    Assert.Equal("Anna", Profiles.current.name);
+    Tap("m_btnDelete");
+    Tap("m_btnDelete");
+    Assert.Equal("", Find<TextMesh>("m_playerName").text);
+    Wait(0.6f);
+    Assert.Equal("newProfile", last);
+    Assert.Empty(Directory.GetFiles(Profiles.GetSavePath(), "*.profile"));
+  }
+
+  [Fact]
   public void MenuReportsCorruptProfilesOneAfterAnother() {
     Directory.CreateDirectory(Profiles.GetSavePath());
     foreach (string n in new[] { "a", "b" }) File.WriteAllText(Path.Combine(Profiles.GetSavePath(), n + ".profile"), "<x");
