@@ -33,6 +33,27 @@ public class SceneTests : GameTest {
   }
 
   [Fact]
+  public void IngameMenuContinuesOrLeavesForTheMainMenuWhosePlayResumesTheLevel() {
+    Level<IngameMenuScreen>("ingame_menu", null, "button_continue", "button_main_menu");
+    Towers();
+    Play("21_tower_upstairs");
+    Click(Zone("button_menu"));
+    Tap("button_continue");
+    Wait(0.5f);
+    Click(Zone("tip_torch"));
+    Assert.Equal("Es ist zu dunkel. Ich brauche eine Fackel.", tip);
+    ToolFoundScreen.Show(Tools.Add("01_key"));
+    Step(2);
+    Input.SetKey(KeyCode.Escape, true);
+    Step(2);
+    Tap("button_main_menu");
+    Assert.Equal("main_menu", last);
+    // As the main menu's Play does.
+    App.StartPlaying();
+    Assert.Equal("21_tower_upstairs", last);
+  }
+
+  [Fact]
   public void TowerUpstairsZoomGivesTheHookOnceAndThePortalLeavesFromUnderTheToolFoundScreen() {
     Towers();
     Play("21_tower_upstairs");
