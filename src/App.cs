@@ -914,8 +914,15 @@ public class App : MonoBehaviourEx
             UnityEngine.Screen.fullScreen = true;
         }
         // The default OS cursor is captured before InitEx, because _SetCursor may need it as a
-        // fallback.
-        s_defaultSystemCursor = win32_proc_get_default_cursor();
+        // fallback. It comes from the same optional native hook, so a missing DLL is only logged.
+        try
+        {
+            s_defaultSystemCursor = win32_proc_get_default_cursor();
+        }
+        catch (Exception e)
+        {
+            LOG.Log(e.ToString());
+        }
 
         // s_instance must be assigned before InitEx, because PrepareCursors parents the cursors
         // under it.
@@ -1431,8 +1438,8 @@ public class App : MonoBehaviourEx
                 // and 3 give 4.
                 indexOfFrom = file_info.Name.IndexOf("_screenshot") + "_screenshot".Length;
                 indexOfTo = file_info.Name.IndexOf(".png") - indexOfFrom;
-                // int.Parse throws if a matching file has a non-numeric part there.
-                num = int.Parse(file_info.Name.Substring(indexOfFrom, indexOfTo));
+                // A matching file with a non-numeric part there is passed over.
+                if (!int.TryParse(file_info.Name.Substring(indexOfFrom, indexOfTo), out num)) continue;
                 if (num > maxNum) maxNum = num;
             }
             Application.CaptureScreenshot(dir_path + "/" + PRODUCT_CODENAME + "_screenshot" + (maxNum + 1) + ".png");

@@ -131,6 +131,7 @@ public class CharacterDialog:MonoBehaviourEx
 		
 		m_dialogText.text = Localization.GetString(nextFrame.tag, "dialogs");
 		m_dialogText.renderer.enabled = true;
+		m_dialogClickText.renderer.enabled = true;
 		m_dialogText.AlignWords(910);
 		
 		m_dialogText.FadeInOldWay(1, 0.25f);

@@ -203,6 +203,9 @@ public class Game11_LampPuzzle : MinigameScene {
 		if(m_complete)
 			return;
 		SkipAnimatin();
+		// The switch pressed by SkipAnimatin has won already when the wires light every lamp.
+		if(m_complete)
+			return;
 		m_complete = true;
 		var goals = Profiles.current.journal;
 		goals.GoalsRemove("goals_page_24_0");

@@ -384,6 +384,13 @@ public class MG28_Barrel : MinigameScene
     if (m_complete)
       return;
 
+    // A turn still running ends with its drop before the skip turns the barrel on.
+    if (_isBeginFalling || IsBallsFalling())
+    {
+      Invoke("OnSkip", FALL_STEP_TIME);
+      return;
+    }
+
     m_complete = true;
     SkipAnimation();
   }

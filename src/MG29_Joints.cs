@@ -60,8 +60,8 @@ public class MG29_Joints : MinigameScene
 			};
 		}
 
-		ShowTipOnClick(m_applyChain, "29_mg_apply_jewel");
-		ShowTipOnClick(m_applyHead, "29_mg_apply_jechain");
+		ShowTipOnClick(m_applyChain, "29_mg_apply_jechain");
+		ShowTipOnClick(m_applyHead, "29_mg_apply_jewel");
 		ShowTipOnClick(m_zoneTipSolution, "29_mg_no_solution");
 	}
 	

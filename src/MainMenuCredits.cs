@@ -161,4 +161,10 @@ public class MainMenuCredits : Screen
             m_ScrolledObject.transform.position = transformPosition;
         }
     }
+
+    void OnDestroy()
+    {
+        // The render texture is made for each visit, so it is released with the screen.
+        Destroy(m_RenderTexture);
+    }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 
 using System.Collections.Generic;
@@ -121,7 +122,7 @@ public class MovieSubtitles
         m_subtitles.Clear();
 
         // Each Subtitle node needs id, timeStart, timeEnd and text attributes. Times are plain
-        // seconds and are parsed with the current culture.
+        // seconds with a decimal point, whatever the current culture.
         XmlNodeList subtitles = subtitlesNode.SelectNodes("Subtitle");
 
         for (int i = 0; i < subtitles.Count; ++i)
@@ -130,8 +131,8 @@ public class MovieSubtitles
 
             Subtitle subtitle			= new Subtitle();
             subtitle.id				= int.Parse(subtitleNode.Attributes.GetNamedItem("id").Value);
-            subtitle.startTime		= float.Parse(subtitleNode.Attributes.GetNamedItem("timeStart").Value);
-            subtitle.endTime		= float.Parse(subtitleNode.Attributes.GetNamedItem("timeEnd").Value);
+            subtitle.startTime		= float.Parse(subtitleNode.Attributes.GetNamedItem("timeStart").Value, CultureInfo.InvariantCulture);
+            subtitle.endTime		= float.Parse(subtitleNode.Attributes.GetNamedItem("timeEnd").Value, CultureInfo.InvariantCulture);
             subtitle.text			= subtitleNode.Attributes.GetNamedItem("text").Value;
 
             m_subtitles.Add(subtitle.id, subtitle);

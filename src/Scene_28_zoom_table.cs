@@ -222,7 +222,7 @@ public class Scene_28_zoom_table : ZoomScene
       	m_zoneTakeResin.Hide();
 		// Plate layers are removed together with the resin so the emptied bowl shows once the
 		// resin is taken.
-		Destroy(m_resin);
+		Destroy(m_resin.gameObject);
     	Destroy(m_animBurner.GetChild("Layer_Plate_4"));
 		Destroy(m_animBurner.GetChild("Layer_Plate_mask_1"));
 
@@ -378,6 +378,10 @@ public class Scene_28_zoom_table : ZoomScene
 			  PlaySound("28/apply_powder");
 			  GameState.SetIfNot("28_capsule_full", true);
       	  	  m_animApplyPowder.Play();
+		  }
+		  else
+		  {
+			  m_animApplyPowder.Rewind(true);
 		  }
 	  }, false);
 

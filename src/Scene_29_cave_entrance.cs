@@ -184,6 +184,9 @@ public class Scene_29_cave_entrance : QuestScene
 		
 		if(GameState.Has("29_knife_used"))
 			RemoveClosesApplyTool("07_knife", "zone_zoom_stairs");
+		// The ring may have been put in by the zoom just closed.
+		if(GameState.Has("29_ladder_ring_inplace"))
+			RegisterClosesApplyTool("23_rope_ladder", "zone_zoom_ring");
 	}
 	
 	/// <summary>

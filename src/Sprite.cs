@@ -214,7 +214,7 @@ public class Sprite : SpriteBase {
     
     m_frameChanger.mode       = type;
     
-    m_frameChanger.startFrame = 0;
+    m_frameChanger.startFrame = startFrame;
     m_frameChanger.endFrame   = endFrame;
     
     m_frameChanger.Play();

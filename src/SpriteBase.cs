@@ -115,8 +115,8 @@ public class SpriteBase : GameElement {
       mf.sharedMesh.RecalculateBounds();
       
       Bounds meshBounds = mf.sharedMesh.bounds;
-      // The bounds centre is moved to the pivot origin.
-      meshBounds.center = Vector3.zero;
+      // The bounds centre is the quad's centre, which lies off the pivot by the hot spot.
+      meshBounds.center = new Vector3(halfWidth - m_hotSpot.x, halfHeight - m_hotSpot.y, 0);
       mf.sharedMesh.bounds = meshBounds;
       
       // An existing non-mesh collider is left untouched; only a MeshCollider is pointed at the
@@ -154,6 +154,6 @@ public class SpriteBase : GameElement {
   }
 
   public void HotSpotToCenter() {
-    ChangeHotSpot(new Vector2(width / 2, height / 2));
+    ChangeHotSpot(transform.TransformPoint(new Vector2(width / 2, height / 2) - hotSpot));
   }
 }

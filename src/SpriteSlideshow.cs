@@ -26,11 +26,13 @@ public class SpriteSlideshow {
   
   protected virtual void HideSprite(Sprite spr) {
     spr.FadeOut(1f);
-    // Hidden after 0.25 s, well before the one-second fade ends.
-    spr.Invoke("Hide", 0.25f);
+    // Hidden once the one-second fade has ended.
+    spr.Invoke("Hide", 1f);
   }
 
   protected virtual void ShowSprite(Sprite spr) {
+    // A sprite shown again while it fades out is not hidden at the end of that fade.
+    spr.CancelInvoke("Hide");
     spr.Show();
     spr.FadeIn(1f);
     

@@ -14,6 +14,11 @@ namespace UnityEngine {
       Engine.s_invokes.Add(new Engine.Invocation(this, methodName, Time.s_time + time));
     }
 
+    // Drops the calls of that method that Invoke still holds.
+    public void CancelInvoke(string methodName) {
+      Engine.s_invokes.RemoveAll(delegate(Engine.Invocation i) { return (object)i.m_target == this && i.m_method == methodName; });
+    }
+
     // Runs the routine up to its first yield now, then resumes it once per frame after Update.
     public Coroutine StartCoroutine(IEnumerator routine) {
       Coroutine c = new Coroutine(this, routine);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Xml;
 using UnityEngine;
@@ -340,10 +341,12 @@ public class HOAndMinigameTests : GameTest {
     Assert.Equal(new object[] { 4f, 62.5f, "Zweite Zeile\nund mehr" }, new object[] { second.startTime, second.endTime, second.text });
     Assert.Null(subtitles.MoveNext());
     XmlDocument xml = new XmlDocument();
-    xml.LoadXml("<s><Subtitle id='7' timeStart='5' timeEnd='8' text='Sieben'/><Subtitle id='3' timeStart='1' timeEnd='2' text='Drei'/></s>");
-    subtitles.Parse(xml.DocumentElement);
+    xml.LoadXml("<s><Subtitle id='7' timeStart='5' timeEnd='8.5' text='Sieben'/><Subtitle id='3' timeStart='1' timeEnd='2' text='Drei'/></s>");
+    CultureInfo culture = CultureInfo.CurrentCulture;
+    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+    try { subtitles.Parse(xml.DocumentElement); } finally { CultureInfo.CurrentCulture = culture; }
     Assert.Equal("Drei", subtitles.MoveNext().text);
-    Assert.Equal(8f, subtitles.MoveNext().endTime);
+    Assert.Equal(8.5f, subtitles.MoveNext().endTime);
   }
 
   [Fact]
@@ -355,11 +358,11 @@ public class HOAndMinigameTests : GameTest {
     Func<bool[]> shown = () => Array.ConvertAll(slides, s => s.visible);
     Assert.Equal(new[] { true, false, false }, shown());
     show.ShowPrevious();
-    Wait(0.3f);
+    Wait(1.1f);
     Assert.Equal(new[] { false, false, true }, shown());
     show.ShowNext();
     show.Show(3);
-    Wait(0.3f);
+    Wait(1.1f);
     Assert.Equal(new[] { true, false, false }, shown());
   }
 

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -11,6 +13,24 @@ public class ShellTests : GameTest {
     Assert.Equal(110, Tools.Registered().Count);
     Assert.DoesNotContain(Tools.Registered().Values, t => t.localizedName.StartsWith("#"));
     Assert.Equal(new[] { "PellaRaLogo" }, levels.ToArray());
+  }
+
+  // The host run from a copy of the build that lacks the plug-in: the hook is only logged.
+  [Fact]
+  public void StartRunsWithoutTheWindowEventsPlugIn() {
+    string bin = AppContext.BaseDirectory, dir = Path.Combine(home, "bin");
+    foreach (string file in Directory.GetFiles(bin, "*", SearchOption.AllDirectories)) {
+      if (Path.GetFileName(file).StartsWith("U3DWindowEventsControl")) continue;
+      string copy = Path.Combine(dir, Path.GetRelativePath(bin, file));
+      Directory.CreateDirectory(Path.GetDirectoryName(copy));
+      File.Copy(file, copy);
+    }
+    Process host = Process.Start(new ProcessStartInfo("dotnet", "Host.dll") { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true });
+    host.StandardInput.WriteLine("addtool 01_key");
+    host.StandardInput.Close();
+    string output = host.StandardOutput.ReadToEnd();
+    host.WaitForExit();
+    Assert.Contains("loading level PellaRaLogo\nadding 01_key to inventory\n", output);
   }
 
   [Fact]

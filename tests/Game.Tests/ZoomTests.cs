@@ -245,6 +245,7 @@ public class ZoomTests : GameTest {
     Assert.True(Tools.HaveAlive("03_matches"));
     Use("zone_take_resin");
     Found("28_resin");
+    Assert.Null(GameObject.Find("m_resin"));
     Use("zone_tip_fire", "28_gas_jet_cap");
     Use("zone_take_gas_jet");
     Found("28_gas_jet");
