@@ -19,8 +19,8 @@ public static class Program {
     root.AddComponent<App>();
     Camera camera = root.AddComponent<Camera>();
     camera.orthographic = true;
-    camera.orthographicSize = 384;
-    camera.transform.position = new Vector3(512, 384, -10000);
+    camera.orthographicSize = App.ScreenHeight / 2;
+    camera.transform.position = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, -10000);
     camera.far = 11000;
     camera.clearFlags = CameraClearFlags.SolidColor;
     camera.cullingMask = 267386879;

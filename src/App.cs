@@ -366,7 +366,7 @@ public class App : MonoBehaviourEx
         s_cursors.Add(Cursor.Type.PunishOut, obj);
     }
 
-    public static void StartPlaying(string defaulLevelName = "00_intro")
+    public static void StartPlaying(string defaultLevelName = "00_intro")
     {
         AudioSystem.StopMusic();
         AudioSystem.StopInternoise();
@@ -406,7 +406,7 @@ public class App : MonoBehaviourEx
         }
         else
         {
-            LoadLevel(defaulLevelName);
+            LoadLevel(defaultLevelName);
         }
     }
 
@@ -735,9 +735,9 @@ public class App : MonoBehaviourEx
                         }
                         if (Postfix == "ho") //check HO
                         {
-                            int hiddenLevelNameBeginners = currentElem.LastIndexOf("_ho");
+                            int hoSuffixIndex = currentElem.LastIndexOf("_ho");
                             // "ho" matches only level names that end with "_ho".
-                            if (hiddenLevelNameBeginners != currentElem.Length - 3) continue; //skip non-ho levels
+                            if (hoSuffixIndex != currentElem.Length - 3) continue; //skip non-ho levels
                         }
                         LoadLevel(currentElem);
                         return "loading level " + currentElem;
@@ -972,7 +972,7 @@ public class App : MonoBehaviourEx
             s_screenStack = new ScreenStack();
 
         // Mouse coordinates are mapped from screen pixels into the fixed 1024x768 game space.
-        s_mouseScale = new Vector3(1024.0f / UnityEngine.Screen.width, 768.0f / UnityEngine.Screen.height, 1.0f);
+        s_mouseScale = new Vector3((float)ScreenWidth / UnityEngine.Screen.width, (float)ScreenHeight / UnityEngine.Screen.height, 1.0f);
 
         _InitCursors();
 
@@ -1116,7 +1116,7 @@ public class App : MonoBehaviourEx
         // The scale is recomputed every frame so mouse coordinates stay in the fixed 1024x768
         // space after a resolution or fullscreen change. For example, at 1280x960 a pixel at
         // (640,480) maps to (512,384).
-        s_mouseScale = new Vector3(1024.0f / UnityEngine.Screen.width, 768.0f / UnityEngine.Screen.height, 1.0f);
+        s_mouseScale = new Vector3((float)ScreenWidth / UnityEngine.Screen.width, (float)ScreenHeight / UnityEngine.Screen.height, 1.0f);
         Vector3 mp = mousePosition;
 
         // While a drag or mouse tracking is active the per-frame hover and click routing is
@@ -1312,7 +1312,6 @@ public class App : MonoBehaviourEx
 
     IEnumerator DoDragItem()
     {
-        bool waitingForNextClick = false;
         // Drag state is captured before the loop so an abort or a rejected drop can put the item
         // back where it started and restore its depth.
         Vector2 initialItemPos = s_draggedItem.globalPos;
@@ -1336,7 +1335,7 @@ public class App : MonoBehaviourEx
             }
             yield return null;
         }
-        if (!waitingForNextClick && !aborted)
+        if (!aborted)
         {
             Vector2 currentMousePos = (Vector2)mousePosition;
 
@@ -1345,7 +1344,6 @@ public class App : MonoBehaviourEx
             // alongside press-drag-release.
             if (Vector2.Distance(initialMousePos, currentMousePos) < 5 )
             {
-                waitingForNextClick = true;
                 // This loop waits for a fresh left press, because the release that ended the first
                 // loop has already been consumed; a right press here also aborts.
                 while (!Input.GetMouseButtonDown(0))
@@ -1430,16 +1428,16 @@ public class App : MonoBehaviourEx
             int maxNum = 0;
             int num = 0;
             int indexOfFrom;
-            int indexOfTo;
+            int numberLength;
             foreach (FileInfo file_info in files)
             {
                 // File names look like codename_screenshotN.png. The number between "_screenshot"
                 // and ".png" is parsed, and the next screenshot uses max+1; for example, files 1
                 // and 3 give 4.
                 indexOfFrom = file_info.Name.IndexOf("_screenshot") + "_screenshot".Length;
-                indexOfTo = file_info.Name.IndexOf(".png") - indexOfFrom;
+                numberLength = file_info.Name.IndexOf(".png") - indexOfFrom;
                 // A matching file with a non-numeric part there is passed over.
-                if (!int.TryParse(file_info.Name.Substring(indexOfFrom, indexOfTo), out num)) continue;
+                if (!int.TryParse(file_info.Name.Substring(indexOfFrom, numberLength), out num)) continue;
                 if (num > maxNum) maxNum = num;
             }
             Application.CaptureScreenshot(dir_path + "/" + PRODUCT_CODENAME + "_screenshot" + (maxNum + 1) + ".png");
@@ -1508,8 +1506,7 @@ public class App : MonoBehaviourEx
             // custom cursor is drawn.
             if (s_cursors.ContainsKey(c))
             {
-                GameObject obj = s_cursors[c];
-                s_currentCursor = obj.GetComponent<Cursor>();
+                s_currentCursor = s_cursors[c].GetComponent<Cursor>();
                 s_currentCursor.visible = !s_useSystemCursor;
 
                 if (s_useSystemCursor)
@@ -1650,23 +1647,19 @@ public class App : MonoBehaviourEx
 
     public static void MinimizeWindow()
     {
-        IntPtr windowHandle;
         if (!Application.isEditor)
         {
-            windowHandle = GetForegroundWindow();
             // 6 is the Win32 SW_MINIMIZE show command, and 3 below is SW_MAXIMIZE. Both act on the
             // foreground window and are skipped in the editor.
-            ShowWindow(windowHandle, 6);
+            ShowWindow(GetForegroundWindow(), 6);
         }
     }
 
     public static void MaximizeWindow()
     {
-        IntPtr windowHandle;
         if (!Application.isEditor)
         {
-            windowHandle = GetForegroundWindow();
-            ShowWindow(windowHandle, 3);
+            ShowWindow(GetForegroundWindow(), 3);
         }
     }
 

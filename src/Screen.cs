@@ -57,10 +57,10 @@ public class Screen : GameElement {
     Camera appCamera = go.AddComponent<Camera>();
     
     appCamera.orthographic = true;
-    appCamera.orthographicSize = 384;
-    // Camera centred on a 1024x768 area (half sizes 512, 384), far enough back to see z down to
-    // about -10000 and up to 1000.
-    appCamera.transform.position = new Vector3(512, 384, -10000);
+    appCamera.orthographicSize = App.ScreenHeight / 2;
+    // Camera centred on the game area, far enough back to see z down to about -10000 and up to
+    // 1000.
+    appCamera.transform.position = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, -10000);
     appCamera.far = 11000;
     appCamera.clearFlags = CameraClearFlags.SolidColor;
     appCamera.cullingMask = 267386879;
