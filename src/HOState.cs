@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class HOState
 {
-    public const string HOStatePrefix = "_ho_stact";
+    public const string HOStateSuffix = "_ho_stact";
 
     public const int Disabled = 0;
     public const int State1Enabled = 1;
@@ -41,7 +41,7 @@ public static class HOState
 
     public static int GetStateOriginal(string hoName)
     {
-        var gdState = GameState.Get(hoName + HOStatePrefix);
+        var gdState = GameState.Get(hoName + HOStateSuffix);
 
         if (gdState != null)
         {
@@ -56,6 +56,6 @@ public static class HOState
     /// </summary>
     public static void SetState(string hoName, int state)
     {
-        GameState.Set(hoName + HOStatePrefix, (float)(GetStateOriginal(hoName) | state));
+        GameState.Set(hoName + HOStateSuffix, (float)(GetStateOriginal(hoName) | state));
     }
 }

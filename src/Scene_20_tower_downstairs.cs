@@ -75,7 +75,7 @@ public class Scene_20_tower_downstairs : QuestScene
     }
 
     // Reaching this room unlocks the hidden-object scene at step 1 at least.
-    HOState.ProgressTo("20_tower_downstairs_ho", 1);
+    HOState.ProgressTo("20_tower_downstairs_ho", HOState.State1Enabled);
     m_portalHO.ShowIfNeeded();
   }
 
@@ -89,13 +89,13 @@ public class Scene_20_tower_downstairs : QuestScene
     // Only sequences with "dust" in their name get a sound, so renaming a dust object silences it.
     if (seq.name.Contains("dust"))
     {
-      float startFrame;
-      float endFrame;
+      float startTime;
+      float endTime;
 
-      seq.animator.GetLifeTime(out startFrame, out endFrame);
-      // The sound waits for the delay plus the animation's start frame, e.g. delay 7 and start 1.5
+      seq.animator.GetLifeTime(out startTime, out endTime);
+      // The sound waits for the delay plus the animation's start time, e.g. delay 7 and start 1.5
       // give a sound at 8.5.
-      AddTimer(startFrame + delay, (Timer t) =>
+      AddTimer(startTime + delay, (Timer t) =>
       {
         // Picks one of the numbered dust sounds at random.
         PlaySound("20/dust" + Randomizer.Int(1, 4));
@@ -105,13 +105,13 @@ public class Scene_20_tower_downstairs : QuestScene
 
   void PlayDustSound(CompositionSequence seq)
   {
-    float startFrame;
-    float endFrame;
+    float startTime;
+    float endTime;
 
-    seq.animator.GetLifeTime(out startFrame, out endFrame);
-    // First-visit dust plays with no extra delay, so the sound follows the animation's start frame
+    seq.animator.GetLifeTime(out startTime, out endTime);
+    // First-visit dust plays with no extra delay, so the sound follows the animation's start time
     // only.
-    AddTimer(startFrame, (Timer t) =>
+    AddTimer(startTime, (Timer t) =>
     {
       PlaySound("20/dust" + Randomizer.Int(1, 4));
     });

@@ -38,7 +38,7 @@ public class Scene_20_tower_downstairs_ho : HiddenObjectScene
     base.Start();
 
     // Makes sure the state is at least 1 before it is read.
-    HOState.ProgressTo(name, 1);
+    HOState.ProgressTo(name, HOState.State1Enabled);
 
     // Step 1 is the first visit, searching for the torch; step 4 is the return after the torch is
     // lit, searching for the brush.
@@ -50,7 +50,7 @@ public class Scene_20_tower_downstairs_ho : HiddenObjectScene
     };
 
     // These four items are kept out of the list on the return visit.
-    if (state == 4)
+    if (state == HOState.State2Enabled)
     {
       questItems.Add("coffee pot");
       questItems.Add("watermelon");
@@ -59,7 +59,7 @@ public class Scene_20_tower_downstairs_ho : HiddenObjectScene
     }
 
     // Step 1 shows 12 tasks at once, later steps show 8.
-    PrepareTaskList(state == 1 ? 12 : 8, questItems);
+    PrepareTaskList(state == HOState.State1Enabled ? 12 : 8, questItems);
 
     var covered = CreateActiveZone(
       m_zoneChestOpen,
@@ -67,11 +67,11 @@ public class Scene_20_tower_downstairs_ho : HiddenObjectScene
       new string[] {
         "layer_spyglass", "spyglass", "layer_chess", "chess", "layer_parfume_bottle",
         "parfume_bottle", "portret", "golden_hart", "layer_dog", "dog", "layer_trunk" },
-      state == 4 ? 4 : 0);
+      state == HOState.State2Enabled ? HOState.State2Enabled : HOState.Disabled);
 
     StoreTaskList();
 
-    if (state == 1)
+    if (state == HOState.State1Enabled)
     {
       // The snake stays enclosed until the flute is used on the basket.
       FindObjectTask snake = AddFindEnclosedObjectTask("idle_00_49_1");
@@ -207,7 +207,7 @@ public class Scene_20_tower_downstairs_ho : HiddenObjectScene
       AddFindObjectTask("torch");
     }
 
-    if (state == 4)
+    if (state == HOState.State2Enabled)
     {
       m_flute.Hide();
       m_flute.opacity = 0;

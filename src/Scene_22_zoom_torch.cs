@@ -76,7 +76,7 @@ public class Scene_22_zoom_torch : ZoomScene
 
       PlaySound("22/torch_burn_loop", true);
       // Lighting the torch moves the hidden-object scene downstairs to step 4.
-      HOState.ProgressTo("20_tower_downstairs_ho", 4);
+      HOState.ProgressTo("20_tower_downstairs_ho", HOState.State2Enabled);
     }, false);
   }
 

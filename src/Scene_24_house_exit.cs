@@ -23,7 +23,7 @@ public class Scene_24_house_exit : QuestScene {
 	[SerializeField] private Sprite m_introVideo;
 #pragma warning restore 649
 
-	private TriggerTask m_openBoxTrigger = null;
+	private TriggerTask m_openBoxTask = null;
 
 	public override void Awake() {
 		base.Awake();
@@ -47,9 +47,7 @@ public class Scene_24_house_exit : QuestScene {
 		}
 
 		// Goals
-		var goals = Profiles.current.journal;
-
-		goals.GoalsAdd("goals_page_24_0");
+		Profiles.current.journal.GoalsAdd("goals_page_24_0");
 
 		//-------------
 		// hide all anims
@@ -100,7 +98,7 @@ public class Scene_24_house_exit : QuestScene {
 		//-------------
 		// open box
 		//-------------
-		m_openBoxTrigger = AddTriggerTask(m_zoneOpenBox, (Task task) => {
+		m_openBoxTask = AddTriggerTask(m_zoneOpenBox, (Task task) => {
 			m_zoneOpenBox.Hide();
 			m_portalMG.Show();
 			m_animScrewdriver.Show();
@@ -207,13 +205,13 @@ public class Scene_24_house_exit : QuestScene {
 	}
 
 	public override Vector2? HintCandidate() {
-		var nextTask = base.HintCandidate();
+		var candidate = base.HintCandidate();
 		// When the base class has no hint and the box is still closed, the hint points at the box
 		// trigger.
-		if (nextTask == null && !m_openBoxTrigger.complete) {
-			return (Vector2)m_openBoxTrigger.trigger.transform.position;
+		if (candidate == null && !m_openBoxTask.complete) {
+			return (Vector2)m_openBoxTask.trigger.transform.position;
 		}
-		return nextTask;
+		return candidate;
 	}
 
 	// #################################################################

@@ -107,11 +107,11 @@ public class Scene_25_bridge : QuestScene {
 	}
 
 	public override Vector2? HintCandidate() {
-		var nextTask = base.HintCandidate();
+		var candidate = base.HintCandidate();
 		// When the suit is ready but the winch has not started, the hint points at the winch.
-		if (nextTask == null && GameState.Has("25_rope_attached_to_scuba") && GameState.Has("25_wire_fixed") && !GameState.Has("25_winch_active")) {
-			nextTask = m_portalWinch.globalPos;
+		if (candidate == null && GameState.Has("25_rope_attached_to_scuba") && GameState.Has("25_wire_fixed") && !GameState.Has("25_winch_active")) {
+			candidate = m_portalWinch.globalPos;
 		}
-		return nextTask;
+		return candidate;
 	}
 }

@@ -10,10 +10,10 @@ public class Scene_28_zoom_scroll : ZoomScene {
 
     ShowTipOnClick("tip_sign", "28_another_sign_zoom");
 
-    AddFindToolTask("28_chest_key", "chest_key", tas => {
+    AddFindToolTask("28_chest_key", "chest_key", task => {
                                                    GameState.SetIfNot("28_take_key", true);
 
-                                                   HOState.ProgressTo("09_cemetery_ship_ho", 4);
+                                                   HOState.ProgressTo("09_cemetery_ship_ho", HOState.State2Enabled);
                                                  });
 
     RecalcTasksFlag();

@@ -205,8 +205,8 @@ public class Scene_29_cave_entrance : QuestScene
 				m_signRolloverAnim.PlayAnimation(ChangeType.StartToEnd);
 				PlaySound("29/simbol_rotation");
 
-				// Bridge starts 2 s into its sequence, and the timer plays its sound at the same 2
-				// s mark, after the sign rotation starts.
+				// The bridge starts after a 2 s delay, once the sign rotation is under way, and the
+				// timer plays its sound at the same moment.
 				m_animBridgeOpen.PlayAt(2.0f);
 				gameObject.AddComponent<Timer>().Init(2.0f, delegate(Timer timer) { PlaySound("29/bridge"); });
 				

@@ -131,7 +131,7 @@ public class ZoomTests : GameTest {
     Assert.True(GameState.Has("22_torch_inplace"));
     Use("zone_apply_matches", "03_matches");
     Assert.True(GameState.Has("22_torch_burns"));
-    Assert.Equal(4, HOState.GetState("20_tower_downstairs_ho"));
+    Assert.Equal(HOState.State2Enabled, HOState.GetState("20_tower_downstairs_ho"));
     Open<Scene_22_zoom_torch>("22_zoom_torch");
     Assert.True(Shown("m_animTorch"));
     Assert.False(Shown("zone_apply_matches"));
@@ -260,7 +260,7 @@ public class ZoomTests : GameTest {
     Opened();
     Use("chest_key");
     Found("28_chest_key");
-    Assert.Equal(4, HOState.GetState("09_cemetery_ship_ho"));
+    Assert.Equal(HOState.State2Enabled, HOState.GetState("09_cemetery_ship_ho"));
     CloseZoom();
     zoom = table;
     Assert.False(Shown("m_captainKey"));
