@@ -38,7 +38,7 @@ public class ClickProgressMinigame : MinigameScene
     {
         // Below 0.7 one click per window is enough; from 0.7 up, two are needed. Each passing
         // window adds 0.1.
-        int expected = stage1ClickCount;
+        int expected = stage0ClickCount;
         if (m_progress >= stage2)
         {
             expected = stage2ClickCount;

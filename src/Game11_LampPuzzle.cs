@@ -7,7 +7,7 @@ public class Game11_LampPuzzle : MinigameScene {
 	/// These are filled by index: element i is the child named "Lamp_on"+i, and it must match the
 	/// order of the MG11_Base components under Lamps_on.
 	/// </summary>
-	private Sprite[] m_LigthOn;
+	private Sprite[] m_lightOn;
 	private Sprite[] threads;
 	private bool m_switcherOn = false;
 	private Sprite m_swicher;
@@ -23,8 +23,7 @@ public class Game11_LampPuzzle : MinigameScene {
 
 		ShowTipOnClick("zone_apply_lamp", "24_missing_lamp");
 
-		var goals = Profiles.current.journal;
-		goals.AddPage("story_page_20");
+		Profiles.current.journal.AddPage("story_page_20");
 
 		ShowTipOnClick(m_tipSwitcher, "24_mg_need_activate");
 	}
@@ -37,7 +36,7 @@ public class Game11_LampPuzzle : MinigameScene {
 		threads = GameObject.Find("Threads").GetComponentsInChildren<Sprite>();
 		// There are 18 lamps, and every child from Lamp_on0 to Lamp_on17 must exist, because the
 		// loop below looks each one up by name.
-		m_LigthOn = new Sprite[18];
+		m_lightOn = new Sprite[18];
 		m_swicher = this.GetObject<Sprite>("swicher");
 		m_swicher_on = this.GetObject<Sprite>("swicher_on");
 
@@ -59,11 +58,11 @@ public class Game11_LampPuzzle : MinigameScene {
 			this.GetObject<Sprite>("sp_item_layer").Hide();
 
 			var lampsOn = GameObject.Find("Lamps_on");
-			for(int i = 0; i < m_LigthOn.Length; i++) {
-				m_LigthOn[i] = MonoBehaviourEx.GetComponentInChild<Sprite>(lampsOn, "Lamp_on" + i);
+			for(int i = 0; i < m_lightOn.Length; i++) {
+				m_lightOn[i] = MonoBehaviourEx.GetComponentInChild<Sprite>(lampsOn, "Lamp_on" + i);
 			}
 
-			MG11_Base[] numbers = GameObject.Find("Lamps_on").GetComponentsInChildren<MG11_Base>();
+			MG11_Base[] bases = GameObject.Find("Lamps_on").GetComponentsInChildren<MG11_Base>();
 
 			// соединения проводов
 			for(int i = 0; i < threads.Length; i++) {
@@ -116,18 +115,18 @@ public class Game11_LampPuzzle : MinigameScene {
 				m_swicher.visible = false;
 				m_swicher_on.visible = true;
 
-				for(int i = 0; i < numbers.Length; i++) {
+				for(int i = 0; i < bases.Length; i++) {
 					// A lamp lights only when its base has exactly MaxNumber wires; too many
 					// counts as a failure too.
-					if(numbers[i].Number == numbers[i].MaxNumber) {
-						m_LigthOn[i].visible = true;
+					if(bases[i].Number == bases[i].MaxNumber) {
+						m_lightOn[i].visible = true;
 						countTrue++;
 					}
 				}
-				if(countTrue == numbers.Length) {
+				if(countTrue == bases.Length) {
 					Wins();
 				}
-				else if(countTrue >= numbers.Length - 2) {
+				else if(countTrue >= bases.Length - 2) {
 					ShowTip("24_mg_you_loser_3");
 				}
 				else {
@@ -144,8 +143,8 @@ public class Game11_LampPuzzle : MinigameScene {
 				m_swicher.visible = true;
 				m_swicher_on.visible = false;
 
-				for(var i = 0; i < m_LigthOn.Length; i++) {
-					m_LigthOn[i].visible = false;
+				for(var i = 0; i < m_lightOn.Length; i++) {
+					m_lightOn[i].visible = false;
 				}
 			};
 		}, false);
@@ -159,8 +158,7 @@ public class Game11_LampPuzzle : MinigameScene {
 		// waits 2 seconds so the win can be seen.
 		Invoke("OnComplete", 2.0f);
 
-		var goals = Profiles.current.journal;
-		goals.GoalsRemove("goals_page_24_0");
+		Profiles.current.journal.GoalsRemove("goals_page_24_0");
 		threads = GameObject.Find("Threads").GetComponentsInChildren<Sprite>();
 		for(int i = 0; i < threads.Length; i++) {
 			threads[i].onMouseClick = null;
@@ -179,7 +177,7 @@ public class Game11_LampPuzzle : MinigameScene {
 		return null;
 	}
 
-	private void SkipAnimatin() {
+	private void SkipAnimation() {
 		for(int i = 0; i < threads.Length; i++) {
 			threads[i].opacity = 0.0f;
 			threads[i].gameObject.GetComponent<MG11_Wire>().firstBase.Number = 0;
@@ -189,10 +187,10 @@ public class Game11_LampPuzzle : MinigameScene {
 		// not depend on what the player had already connected.
 		int[] wiresToActivate = { 20, 22, 24, 2, 44, 17, 46, 19, 1, 21, 41, 12, 40, 11, 39, 27, 25, 33, 36, 37, 16, 26 };
 		for(int i = 0; i < wiresToActivate.Length; i++) {
-			Sprite temp = GetWireByNumber(wiresToActivate[i]);
-			temp.opacity = 1.0f;
-			temp.gameObject.GetComponent<MG11_Wire>().firstBase.Number++;
-			temp.gameObject.GetComponent<MG11_Wire>().secondBase.Number++;
+			Sprite wire = GetWireByNumber(wiresToActivate[i]);
+			wire.opacity = 1.0f;
+			wire.gameObject.GetComponent<MG11_Wire>().firstBase.Number++;
+			wire.gameObject.GetComponent<MG11_Wire>().secondBase.Number++;
 		}
 		// Pressing the switch in code runs the normal check. The switch checks m_complete first,
 		// so this call must come before OnSkip sets it.
@@ -202,13 +200,12 @@ public class Game11_LampPuzzle : MinigameScene {
 	public override void OnSkip() {
 		if(m_complete)
 			return;
-		SkipAnimatin();
-		// The switch pressed by SkipAnimatin has won already when the wires light every lamp.
+		SkipAnimation();
+		// The switch pressed by SkipAnimation has won already when the wires light every lamp.
 		if(m_complete)
 			return;
 		m_complete = true;
-		var goals = Profiles.current.journal;
-		goals.GoalsRemove("goals_page_24_0");
+		Profiles.current.journal.GoalsRemove("goals_page_24_0");
 		PlaySound("24/mg_win");
 	}
 }

@@ -294,8 +294,8 @@ public class HiddenObjectActiveZone
 
         foreach (var obj in m_inversedObjects)
         {
-            var niceTask = obj.userInfo["fo_task"] as FindObjectTask;
-            niceTask.onComplete += RemoveObjFromInversedList;
+            var findTask = obj.userInfo["fo_task"] as FindObjectTask;
+            findTask.onComplete += RemoveObjFromInversedList;
         }
     }
 

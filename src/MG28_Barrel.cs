@@ -130,10 +130,10 @@ public class MG28_Barrel : MinigameScene
 
       PlaySound("28/MG/ball_win_drop");
 
-      var movingAnimation2 = ball.gameObject.AddComponent<PositionChanger>().Change(
+      var flightAnimation = ball.gameObject.AddComponent<PositionChanger>().Change(
         newPoints, 0, 1f, ChangeType.StartToEnd);
 
-      movingAnimation2.onFinish += () =>
+      flightAnimation.onFinish += () =>
       {
                  
         // Each ball that leaves opens the eye a stage further; the third one wins and completes

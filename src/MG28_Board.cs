@@ -66,13 +66,10 @@ public class MG28_Board {
 		return new Point (-1, -1);
 	}
 
-	private bool CheckBallCollide(int currentBallID, int cell)
+	private bool IsCellFree(int currentBallID, int cell)
 	{
-	    // This is the same list, not a copy, so the current ball's ID is removed from ballsIDExist
-	    // itself.
-	    var tempBallsIDExist = ballsIDExist;
-	    tempBallsIDExist.Remove(currentBallID);
-        foreach (var e in tempBallsIDExist)
+	    ballsIDExist.Remove(currentBallID);
+        foreach (var e in ballsIDExist)
 	    {
 	        if (e == cell)
 	            return false;
@@ -86,7 +83,7 @@ public class MG28_Board {
 		var countStep = coordBall.x;
 		// Advances downward while the cell is not wall and holds no other ball; a hole counts as
 		// one extra step so the ball lands on it.
-		while (Matrix[countStep, coordBall.y] != 1 && CheckBallCollide(ballID, Matrix[countStep, coordBall.y])) {
+		while (Matrix[countStep, coordBall.y] != 1 && IsCellFree(ballID, Matrix[countStep, coordBall.y])) {
 			countStep++;
 			if (Matrix[countStep, coordBall.y] == 3) {
 				countStep++;

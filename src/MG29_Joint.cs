@@ -16,7 +16,7 @@ public class MG29_Joint : MonoBehaviour
 	[SerializeField]
 	private int m_state;
 
-	private bool m_isForwardDuration = true;
+	private bool m_isForwardDirection = true;
 	private Sprite m_sprite;
 	
 	private void Start() 
@@ -28,7 +28,7 @@ public class MG29_Joint : MonoBehaviour
 			// Saved as float in OnDestroy, hence the float-then-int cast.
 			m_state = (int)(float)GameState.Get("29_mg_state_" + name);
 			if(m_state == m_maxState)
-				m_isForwardDuration = false;
+				m_isForwardDirection = false;
 		}else if(m_isShuffle)
 			Shuffle();
 		
@@ -45,7 +45,7 @@ public class MG29_Joint : MonoBehaviour
 			m_state = Randomizer.Int(0, m_maxState);
 		
 		if(m_state == m_maxState)
-			m_isForwardDuration = false;
+			m_isForwardDirection = false;
 	}
 
 	private void RotateToStartState()
@@ -60,14 +60,14 @@ public class MG29_Joint : MonoBehaviour
 		AudioSystem.PlaySound("29/mg_rotate_item");
 		Rotate();
 
-		if(m_isForwardDuration)
+		if(m_isForwardDirection)
 		{
 			if(++m_state == m_maxState)
-				m_isForwardDuration = false;
+				m_isForwardDirection = false;
 		}else
 		{
 			if(--m_state == 0)
-				m_isForwardDuration = true;
+				m_isForwardDirection = true;
 		}
 	}
 
@@ -76,7 +76,7 @@ public class MG29_Joint : MonoBehaviour
 		// Blocks further clicks until the 0.3 s rotation finishes.
 		MG29_Joints.s_isBlock = true;
 		
-		if(!m_isForwardDuration)
+		if(!m_isForwardDirection)
 		{
 			var angle = m_sprite.transform.localRotation.eulerAngles.z + ROTATE_ANGLE;
 			m_sprite.gameObject.AddComponent<LocalRotationChanger>().Change(angle, 0, m_stepTimeAnim, ChangeType.StartToEnd).onFinish 

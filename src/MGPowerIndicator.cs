@@ -28,7 +28,7 @@ public class MGPowerIndicator : MonoBehaviourEx
         for (int i = 0; i < count; ++i)
         {
             GameObject go = new GameObject("item_" + i);
-            Sprite ssp = go.AddComponent<Sprite>();
+            Sprite segment = go.AddComponent<Sprite>();
             Texture tex = m_fillRed;
             if (i < greenCount)
             {
@@ -38,26 +38,26 @@ public class MGPowerIndicator : MonoBehaviourEx
             {
                 tex = m_fillYellow;
             }
-            ssp.Init(ShaderHelper.Find("Sprites/Normal"), tex);
-            ssp.HotSpotToCenter();
-            ssp.transform.parent = transform;
+            segment.Init(ShaderHelper.Find("Sprites/Normal"), tex);
+            segment.HotSpotToCenter();
+            segment.transform.parent = transform;
             // Segments are 16.4 units apart starting one step in from the left edge of a 512-wide
             // bar; i = 0 sits at 16.4 - 256 = -239.6.
-            ssp.transform.localPosition = new Vector3((i + 1) * step - width / 2, 0, -5f);
-            m_items.Add(ssp);
+            segment.transform.localPosition = new Vector3((i + 1) * step - width / 2, 0, -5f);
+            m_items.Add(segment);
         }
     }
 
     public void ProgressTo(float pwr)
     {
         // Truncation lights whole segments only; 0.5 gives 15, and a full bar needs power 1.0.
-        int expected = (int)(pwr * count);
+        int litCount = (int)(pwr * count);
 
-        for (int i = 0; i < expected; ++i)
+        for (int i = 0; i < litCount; ++i)
         {
             m_items[i].Show();
         }
-        for (int i = expected; i < count; ++i)
+        for (int i = litCount; i < count; ++i)
         {
             m_items[i].Hide();
         }

@@ -69,20 +69,20 @@ public class ToolFoundScreen : Screen
 		obj.transform.parent = this.transform;
 		m_toolImage = obj.AddComponent<Sprite>();
 
-		Texture m_texture = tool.image;
+		Texture texture = tool.image;
 		// Centres the icon on its hot spot, so a 256x128 texture gives (128, 64).
-		m_toolImage.hotSpot = new Vector2(m_texture.width / 2, m_texture.height / 2);
-		m_toolImage.Init(null, m_texture);
+		m_toolImage.hotSpot = new Vector2(texture.width / 2, texture.height / 2);
+		m_toolImage.Init(null, texture);
 		m_toolImage.transform.localPosition = new Vector3(512, 425, -150);
 		// Icons taller than 160 are scaled down uniformly to 160 high: 320 high gives scale 0.5.
-		if (m_texture != null && m_texture.height > 160)
-			m_toolImage.transform.localScale = new Vector3(160.0f / (float)m_texture.height, 160.0f / (float)m_texture.height, 1);
+		if (texture != null && texture.height > 160)
+			m_toolImage.transform.localScale = new Vector3(160.0f / texture.height, 160.0f / texture.height, 1);
 
-		TextMesh m_titleMesh = GetObject<TextMesh>("title");
-		m_titleMesh.text = Localization.GetString("well_done");
+		TextMesh titleMesh = GetObject<TextMesh>("title");
+		titleMesh.text = Localization.GetString("well_done");
 
-		TextMesh m_yhvfMesh = GetObject<TextMesh>("yhvf");
-		m_yhvfMesh.text = Localization.GetString("found_tool");
+		TextMesh foundToolMesh = GetObject<TextMesh>("yhvf");
+		foundToolMesh.text = Localization.GetString("found_tool");
 	}
 	#endregion
 
