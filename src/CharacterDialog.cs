@@ -219,9 +219,9 @@ public class CharacterDialog:MonoBehaviourEx
 		// This assumes at least one frame was shown; with m_currentFrame at -1 the index throws.
 		DialogFrame currentFrame = m_frames[m_currentFrame];
 		
-		GameElement currentbackground = currentFrame.background;
-		if (currentbackground == true)
-			currentbackground.Hide();
+		GameElement currentBackground = currentFrame.background;
+		if (currentBackground == true)
+			currentBackground.Hide();
 		
 		if (currentFrame.voice != null)
 			currentFrame.voice.Stop();

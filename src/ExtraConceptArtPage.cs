@@ -19,12 +19,12 @@ public class ExtraConceptArtPage : ExtraPage
 		{
 			try
 			{
-				Texture2D entire = m_viewer.CurrentImage.texture as Texture2D;
+				Texture2D texture = m_viewer.CurrentImage.texture as Texture2D;
 				// The copy source is the jpg on disk named after the texture, not the in-memory
 				// texture.
-				string path = Application.dataPath + "/concept/" + entire.name + ".jpg";
+				string path = Application.dataPath + "/concept/" + texture.name + ".jpg";
 				string splitChar = Path.DirectorySeparatorChar.ToString();
-				string toPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + splitChar + entire.name + ".jpg";
+				string toPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + splitChar + texture.name + ".jpg";
 				File.Copy(path, toPath, true);
 				toPath = CropPath(toPath, 35);
 				MessageDialog.DoShow("message_dialog", Localization.GetString("SAVED_TO", "common") + "\n" + toPath, null, 8f);

@@ -33,7 +33,7 @@ public class ExtraImageViewer : ExtraPage
 
 	private bool m_isActive;
 
-	private Action<Sprite, Sprite> m_onSwichFrame;
+	private Action<Sprite, Sprite> m_onSwitchFrame;
 
 	protected List<Sprite> m_images;
 
@@ -61,15 +61,15 @@ public class ExtraImageViewer : ExtraPage
 		}
 	}
 
-	public Action<Sprite, Sprite> OnSwichFrame
+	public Action<Sprite, Sprite> OnSwitchFrame
 	{
 		get
 		{
-			return m_onSwichFrame;
+			return m_onSwitchFrame;
 		}
 		set
 		{
-			m_onSwichFrame = value;
+			m_onSwitchFrame = value;
 		}
 	}
 
@@ -129,11 +129,11 @@ public class ExtraImageViewer : ExtraPage
 
 	private void SwitchSprites(Sprite forShow, Sprite forHide)
 	{
-		if (m_onSwichFrame != null)
+		if (m_onSwitchFrame != null)
 		{
 			// The callback receives the outgoing sprite first, the reverse of this method's
 			// parameter order.
-			m_onSwichFrame.Invoke(forHide, forShow);
+			m_onSwitchFrame.Invoke(forHide, forShow);
 		}
 
 		CustomSwitchSprites(forShow, forHide);

@@ -52,8 +52,8 @@ public class ExtraProgressBar : MonoBehaviourEx
 
 		// Truncated, so a segment lights only when fully reached; e.g. 0.57 with 10 segments
 		// lights 5.
-		int openedFiledsCount = (int)(m_value * m_requiredFieldCount);
-		for (int i = 0; i < openedFiledsCount; i++)
+		int openedFieldsCount = (int)(m_value * m_requiredFieldCount);
+		for (int i = 0; i < openedFieldsCount; i++)
 		{
 			m_fieldParts[i].opacity = 1f;
 		}

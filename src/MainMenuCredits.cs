@@ -30,11 +30,11 @@ public class MainMenuCredits : Screen
     {
         base.Awake();
 
-        var b = this.GetObject<Sprite>("back_sprite", false);
+        var backSprite = this.GetObject<Sprite>("back_sprite", false);
 
-        if (b != null)
+        if (backSprite != null)
         {
-            b.PlayVideo(true);
+            backSprite.PlayVideo(true);
         }
 
         //Координаты RenderTextrue в пикселях
@@ -92,25 +92,23 @@ public class MainMenuCredits : Screen
         if (m_gameLogoTexture != null)
         {
             //Логотип игры
-            var sprite2 = Sprite.Create("Logo3", null, m_gameLogoTexture);
-            sprite2.HotSpotToCenter();
-            sprite2.AttachTo(m_ScrolledObject);
-            sprite2.transform.position = new Vector3(512f, m_MaxPositionY, -9995f);
-            sprite2.transform.localScale = new Vector3(0.75f, 0.75f, 1f);
-            sprite2.gameObject.layer = 20;
+            var gameLogoSprite = Sprite.Create("Logo3", null, m_gameLogoTexture);
+            gameLogoSprite.HotSpotToCenter();
+            gameLogoSprite.AttachTo(m_ScrolledObject);
+            gameLogoSprite.transform.position = new Vector3(512f, m_MaxPositionY, -9995f);
+            gameLogoSprite.transform.localScale = new Vector3(0.75f, 0.75f, 1f);
+            gameLogoSprite.gameObject.layer = 20;
             // Only half the logo height is subtracted because the sprite is centred on the current
             // position.
-            m_MaxPositionY -= sprite2.renderer.bounds.size.y / 2f + 10f;
+            m_MaxPositionY -= gameLogoSprite.renderer.bounds.size.y / 2f + 10f;
         }
         
         m_MaxPositionY -= 25f;
         
         //Создадим тексты для таблицы титров на основе таблицы локализации
         Dictionary<string, string>.KeyCollection creditsStrings = Localization.TableKeys("credits");
-        string name;
         foreach (string title in creditsStrings)
         {
-            name = title;
             LocalizedText localTextComponent = LocalizedText.Create(title, "credits");
             localTextComponent.AttachTo(m_ScrolledObject);
             localTextComponent.transform.localScale = new Vector3(10f, 10f, 1f);
@@ -124,7 +122,7 @@ public class MainMenuCredits : Screen
             textMeshComponent.anchor = TextAnchor.UpperCenter;
 
             //Заголовки подсвечиваем желтым цветом
-            if (name.Contains("title"))
+            if (title.Contains("title"))
             {
                 textMeshComponent.renderer.material.color = Color.yellow;
                 m_MaxPositionY -= 20;

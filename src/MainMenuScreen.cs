@@ -31,10 +31,10 @@ public class MainMenuScreen : Screen
     {
         base.Awake();
 
-        m_playButton.onMouseClick += new Action<MouseResponder>(OnPlayButton);
-        m_exitButton.onMouseClick += new Action<MouseResponder>(OnExitButton);
-        m_optionsButton.onMouseClick += new Action<MouseResponder>(OnOptionsButton);
-        m_extrasButton.onMouseClick += new Action<MouseResponder>(OnExtrasButton);
+        m_playButton.onMouseClick += OnPlayButton;
+        m_exitButton.onMouseClick += OnExitButton;
+        m_optionsButton.onMouseClick += OnOptionsButton;
+        m_extrasButton.onMouseClick += OnExtrasButton;
 
         // Extras stays visible only for collectors or reseller builds.
         if (!App.COLLECTORS_EDITION && !App.RESELLER)
@@ -69,7 +69,7 @@ public class MainMenuScreen : Screen
         m_sign4Anim.PlayAt(Randomizer.Float(5, 10));
         m_sign5Anim.PlayAt(Randomizer.Float(5, 10));
 
-        m_creditsButton.onMouseClick += new Action<MouseResponder>(OnCreditsButton);
+        m_creditsButton.onMouseClick += OnCreditsButton;
     }
 
     public override void Start()

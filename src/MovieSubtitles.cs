@@ -36,17 +36,17 @@ public class MovieSubtitles
         end = -1;
         int h1 = int.Parse(time.Substring(0, 2));
         int m1 = int.Parse(time.Substring(3, 2));
-        int s11 = int.Parse(time.Substring(6, 2));
+        int s1 = int.Parse(time.Substring(6, 2));
         int ms1 = int.Parse(time.Substring(9, 3));
 
-        start = h1 * 60 * 60 + m1 * 60 + s11 + ms1 / 1000f;
+        start = h1 * 60 * 60 + m1 * 60 + s1 + ms1 / 1000f;
 
         int h2 = int.Parse(time.Substring(17, 2));
         int m2 = int.Parse(time.Substring(20, 2));
-        int s12 = int.Parse(time.Substring(23, 2));
+        int s2 = int.Parse(time.Substring(23, 2));
         int ms2 = int.Parse(time.Substring(26, 3));
 
-        end = (h2 * 60 * 60 + m2 * 60 + s12 + ms2 / 1000f);
+        end = (h2 * 60 * 60 + m2 * 60 + s2 + ms2 / 1000f);
     }
 
     /// <summary>
@@ -67,15 +67,15 @@ public class MovieSubtitles
         using (StreamReader sr = new StreamReader(new MemoryStream(subtitles.bytes)))
         {
             string sLine = string.Empty;
-            bool id = true;
+            bool expectingId = true;
             Subtitle s = null;
             while ((sLine = sr.ReadLine()) != null)
             {
-                if (id)
+                if (expectingId)
                 {
                     int sid = int.Parse(sLine);
 
-                    id = false;
+                    expectingId = false;
 
                     s = new Subtitle();
                     sLine = sr.ReadLine();
@@ -92,7 +92,7 @@ public class MovieSubtitles
 
                 if (sLine == string.Empty || sLine.Length == 0)
                 {
-                    id = true;
+                    expectingId = true;
                     continue;
                 }
 

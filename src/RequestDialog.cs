@@ -1,34 +1,34 @@
 using System;
 
 /// <summary>
-/// A dialog that hands a result of type T to the callback given to DoShow. The callback and flag
-/// wait in statics until the dialog's level is loaded and started.
+/// A dialog that hands a result of type T to the callback given to DoShow. The callback and
+/// mandatory flag wait in statics until the dialog's level is loaded and started.
 /// </summary>
 public class RequestDialog<T> : Dialog {
   public T result;
 
   static Action<RequestDialog<T>> s_callback;
-  static bool s_flag;
+  static bool s_mandatory;
 
   Action<RequestDialog<T>> m_callback;
-  // Set by DoShow's flag: the dialog cannot be dismissed without an answer.
+  // Set by DoShow's mandatory argument: the dialog cannot be dismissed without an answer.
   protected bool m_mandatory;
 
   public RequestDialog() : base() {}
 
-  public static void DoShow(string screenID, Action<RequestDialog<T>> callback, string message = null, bool flag = false) {
+  public static void DoShow(string screenID, Action<RequestDialog<T>> callback, string message = null, bool mandatory = false) {
     m_message = message;
     s_callback = callback;
-    s_flag = flag;
+    s_mandatory = mandatory;
     App.LoadScreen(screenID);
   }
 
   public override void Start() {
     base.Start();
     m_callback = s_callback;
-    m_mandatory = s_flag;
+    m_mandatory = s_mandatory;
     s_callback = null;
-    s_flag = false;
+    s_mandatory = false;
   }
 
   /// <summary>

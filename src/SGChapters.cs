@@ -26,7 +26,7 @@ public class SGChapters : GameElement {
     }
   }
 
-  public bool isShowd {
+  public bool isShown {
     get { return visible; }
   }
 

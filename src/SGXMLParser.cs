@@ -35,15 +35,15 @@ public class SGXmlParser
 			//Страницы
 			foreach (XmlNode page in pagesList)
 			{
-				SGPageInfo placeholders = new SGPageInfo();
+				SGPageInfo pageInfo = new SGPageInfo();
 				//Имена картинок
 				XmlNodeList images = page.SelectNodes("img");
 				foreach (XmlNode imgPlace in images)
 				{
-					string limg = imgPlace.Attributes.GetNamedItem("src").Value;
+					string imageFile = imgPlace.Attributes.GetNamedItem("src").Value;
 					// Keeps only the name up to the last dot: "map.png" becomes "map"; a src with
 					// no dot gives LastIndexOf -1 and Substring throws.
-					placeholders.imageNames.Add(limg.Substring(0, limg.LastIndexOf('.')));
+					pageInfo.imageNames.Add(imageFile.Substring(0, imageFile.LastIndexOf('.')));
 				}//foreach imgPlace
 
 				//Контент
@@ -55,10 +55,10 @@ public class SGXmlParser
 					{
 						// Each li becomes one bullet line, so two items give "•\tA\n•\tB\n"; a
 						// page without ul keeps empty text.
-						placeholders.text += "•\t" + line.InnerText + "\n";
+						pageInfo.text += "•\t" + line.InnerText + "\n";
 					}
 				}
-				pages.Add(placeholders);
+				pages.Add(pageInfo);
 			}//foreach page
 		}//foreach chapter
 	}

@@ -49,7 +49,7 @@ public class StrategyGuideScreen : Screen
 	/// Ассоциации <Индекс страницы, объект SGPageView>.
 	/// </summary>
 	Dictionary<int, SGPageView> m_pages = new Dictionary<int, SGPageView>();
-	void LoadPage(string text, string[] imageNames, TextMesh index, out SGPageView page)
+	void LoadPage(string text, string[] imageNames, TextMesh pageIndexText, out SGPageView page)
 	{
 		GameObject obj = new GameObject("page");
 		page = obj.AddComponent<SGPageView>();
@@ -215,7 +215,7 @@ public class StrategyGuideScreen : Screen
 			if (m_fade.ignoreMouse)
 				return;
 
-			if (!m_chapters.isShowd)
+			if (!m_chapters.isShown)
 			{
 				//Сохранить страницу
 				GameState.Set("sg_page_index", (float)m_arrowsSwitcher.currIndex);
