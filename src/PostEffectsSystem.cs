@@ -73,7 +73,7 @@ public class PostEffectsSystem : MonoBehaviour
         private static Vector3[] backVert;
         private static float[,] p = null;
         private static float[,] n = null;
-        private static bool m_Up = false;
+        private static bool m_skipStep = false;
 
         public static void Initialize()
         {
@@ -86,7 +86,7 @@ public class PostEffectsSystem : MonoBehaviour
             m_Mesh.colors = new Color[m_Mesh.vertexCount];
         }
 
-        private static void UpdateWawes()
+        private static void UpdateWaves()
         {
 
             var vertices = m_Mesh.vertices;
@@ -180,10 +180,10 @@ public class PostEffectsSystem : MonoBehaviour
 
 
             // The wave only steps on every other frame, which halves its speed.
-            if (!m_Up)
-                UpdateWawes();
+            if (!m_skipStep)
+                UpdateWaves();
 
-            m_Up = !m_Up;
+            m_skipStep = !m_skipStep;
         }
 
         public static void Render(Texture texture)

@@ -286,13 +286,13 @@ public class Sprite : SpriteBase {
 	}
   
   public void ScrollUV() {
-    int tilesHorisontal = colsCount;
+    int tilesHorizontal = colsCount;
     int tilesVertical   = rowsCount;
     
     // Frames read left to right, top to bottom. Example: 4 columns, frame 5 gives column 1 (x
     // 0.25) and row 1; y is negated because UVs start at the top.
-    float offsetX = tilesHorisontal <= 1 ? 0 : (frame % tilesHorisontal) / (float)tilesHorisontal;
-    float offsetY = tilesVertical   <= 1 || tilesHorisontal <= 0 ? 0 : (frame / tilesHorisontal) / (float)tilesVertical;
+    float offsetX = tilesHorizontal <= 1 ? 0 : (frame % tilesHorizontal) / (float)tilesHorizontal;
+    float offsetY = tilesVertical   <= 1 || tilesHorizontal <= 0 ? 0 : (frame / tilesHorizontal) / (float)tilesVertical;
     
     material.SetTextureOffset("_MainTex", new Vector2(offsetX, -offsetY));
   }
@@ -423,8 +423,8 @@ public class Sprite : SpriteBase {
     
     Renderer r = gameObject.GetComponent<MeshRenderer>();
 
-    if(r != null && (r as MeshRenderer).sharedMaterial) {
-      Destroy((r as MeshRenderer).sharedMaterial);
+    if(r != null && r.sharedMaterial) {
+      Destroy(r.sharedMaterial);
     }
   }
   

@@ -142,13 +142,13 @@ public class SpriteBase : GameElement {
   /// offset and the transform moves by the same world offset.
   /// </summary>
   public void ChangeHotSpot(Vector3 newHotSpot) {
-    Vector3 pLocal  = transform.TransformPoint(Vector3.zero);
+    Vector3 oldPivot = transform.TransformPoint(Vector3.zero);
     Vector3 pGlobal = newHotSpot;
     
     Vector2 dv = transform.InverseTransformPoint(pGlobal);
 
     hotSpot += dv;
-    transform.position += pGlobal - pLocal;
+    transform.position += pGlobal - oldPivot;
     
     Resize();
   }
